@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class DownloadJsonLanguage : MonoBehaviour
+{
+    void Start()
+    {
+    }
+    void Update()
+    {
+    }
+}
