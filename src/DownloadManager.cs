@@ -4,7 +4,7 @@ using System.Collections;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Networking;
-using WOWEnums;
+using static WOWEnums;
 
 public class DownloadManager : MonoBehaviour {
 	#region properties

@@ -70,7 +70,7 @@ public class active_menu_fav : MonoBehaviour
             return;
         }
 
-        // All menu children are hidden, and menu1 and menu2 are cleared to match the collapsed
+        // All menu children are hidden, and menu_1 and menu2 are cleared to match the collapsed
         // menu.
         for (int i = 0; i < menufav.transform.childCount; i++)
         {
@@ -81,7 +81,7 @@ public class active_menu_fav : MonoBehaviour
         menufav.SetActive(true);
         menuheader.SetActive(true);
 
-        maindata.current.menu1 = false;
+        maindata.current.menu_1 = false;
         maindata.current.menu2 = false;
 
         if (maindata.vrmodeobj != null)

@@ -1,0 +1,188 @@
+using UnityEngine;
+using UnityEngine.UI;
+using static Ui;
+
+/// <summary>The scene builders, one per scene name, as the engine's scene files would hold them.</summary>
+public static partial class Scenes
+{
+    /// <summary>The languages the language panel offers, with their shown names.</summary>
+    public static readonly (string key, string name)[] Languages =
+    {
+        ("english_uk", "English"), ("dutch", "Nederlands"), ("spanish", "Español"), ("bahasa", "Bahasa Indonesia"), ("russian", "Русский"),
+    };
+
+    public static void Register()
+    {
+        EngineHost.RegisterScene(WOWConfig.SCENE_SPLASH, LoadScreen);
+        EngineHost.RegisterScene(WOWConfig.SCENE_ARMODE, ArMode);
+        EngineHost.RegisterScene(WOWConfig.SCENE_VRMODE, VrMode);
+        EngineHost.RegisterScene(WOWConfig.SCENE_HOLOMODE, HoloMode);
+        EngineHost.RegisterScene(WOWConfig.SCENE_LOCKMODE, LockMode);
+    }
+
+    static void MainCamera(params System.Type[] components)
+    {
+        var camera = Obj("Main Camera", null, true, components);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+    }
+
+    /// <summary>Objects that outlive the startup scene: Language, the notice panel and the sound manager.</summary>
+    static void Persistent()
+    {
+        var language = Obj("Language").AddComponent<Language>();
+        Set(language.GetComponent<LanguageOffline>(), "languageSave", new[] { "listlang_dino", "listlang_space", "listlang_jw" });
+
+        var sound = Obj("SoundManager");
+        var source = sound.AddComponent<AudioSource>();
+        var listener = sound.AddComponent<AudioListener>();
+        var manager = sound.AddComponent<SoundManager>();
+        Set(manager, "audioListener", listener);
+        Set(manager, "audioSource", source);
+        Set(manager, "audioClips", new[] { new AudioClip { name = "space_bgm", length = 120f } });
+
+        NotificationPanel();
+    }
+
+    static void NotificationPanel()
+    {
+        var canvas = Obj("NotificationCanvas");
+        var n = canvas.AddComponent<NotificationPanelController>();
+        n.panel = Obj("Panel", canvas.transform);
+        foreach (var jw in new[] { false, true })
+        {
+            var theme = Obj(jw ? "JW" : "Generic", n.panel.transform);
+            string s = jw ? "JW" : string.Empty;
+            var fields = typeof(NotificationPanelController);
+            fields.GetField("panel" + (jw ? "JW" : "Generic")).SetValue(n, theme);
+            fields.GetField("background" + s).SetValue(n, Img("Background", theme.transform).gameObject);
+            foreach (var image in new[] { "Success", "Failed", "Loading", "Saved", "Update", "Network", "Saving", "Rating" })
+                fields.GetField("image" + image + s).SetValue(n, Img("Image" + image, theme.transform).gameObject);
+            foreach (var text in new[] { "title", "message", "disclaimer" })
+                fields.GetField(text + "Translate" + s).SetValue(n, Label(char.ToUpper(text[0]) + text.Substring(1), theme.transform, key: "").GetComponent<TranslateText>());
+            var action = Btn("ActionButton", theme.transform, "", n.OnClick);
+            var close = Btn("CloseButton", theme.transform, "", n.OnClickCancel);
+            fields.GetField("buttonAction" + s).SetValue(n, action.gameObject);
+            fields.GetField("buttonClose" + s).SetValue(n, close.gameObject);
+            fields.GetField("buttonLabelTranslate" + s).SetValue(n, action.GetComponentInChildren<TranslateText>(true));
+            fields.GetField("buttonCloseLabelTranslate" + s).SetValue(n, close.GetComponentInChildren<TranslateText>(true));
+        }
+    }
+
+    /// <summary>The startup scene: splash, language choice, consents and instructions.</summary>
+    static void LoadScreen()
+    {
+        Persistent();
+        MainCamera();
+        var canvas = Obj("Canvas").transform;
+
+        var splashScreen = Obj("Splash", canvas);
+        Img("Background", splashScreen.transform);
+        var loaderBackground = Img("LoaderBackground", splashScreen.transform);
+        var loaderBar = Img("LoaderBar", splashScreen.transform);
+        var loaderText = Label("LoaderText", splashScreen.transform);
+        var pleaseWait = Label("PleaseWait", splashScreen.transform, key: "waiting_video_content");
+        var version = Label("Version", splashScreen.transform);
+        var round = Obj("RoundButton", splashScreen.transform, false);
+
+        var languagePanel = LanguagePanel(canvas, "LanguagePanel", null);
+
+        var crashPanel = Obj("CrashConsentPanel", canvas, false).AddComponent<CrashlyticConsentPanel>();
+        var crashInfo = Obj("Info", crashPanel.transform, false);
+        Label("Title", crashInfo.transform, key: "crash_consent_title");
+        Label("Message", crashInfo.transform, key: "crash_consent_content");
+        Btn("Accept", crashInfo.transform, "ip_yes", crashPanel.OnAccept);
+        Btn("Decline", crashInfo.transform, "ip_no", crashPanel.OnDecline);
+        Set(crashPanel, "infoPanel", crashInfo);
+
+        var instructions = Obj("InstructionPanel", canvas, false).AddComponent<InstructionPanelController>();
+        var pages = new GameObject[3];
+        for (int i = 0; i < pages.Length; i++)
+        {
+            pages[i] = Obj("Page" + (i + 1), instructions.transform);
+            Label("Text", pages[i].transform, key: "tutorial_" + (i + 1));
+        }
+        Set(instructions, "pages", pages);
+        Btn("Next", instructions.transform, "tutorial_next", instructions.Next);
+        Btn("Skip", instructions.transform, "tutorial_skip", instructions.Skip);
+
+        var ipPanel = IPConsent(canvas);
+
+        var countries = Obj("DownloadLanguageList").AddComponent<DownloadLanguageList>();
+
+        var s = Obj("Splash Controller").AddComponent<splash>();
+        Set(s, "_loaderBar", loaderBar);
+        Set(s, "_backgroundLoadBar", loaderBackground);
+        Set(s, "splashScn", splashScreen);
+        Set(s, "popUpLanguage", languagePanel);
+        Set(s, "IPConsentPanel", ipPanel);
+        Set(s, "CrashlyticConsentPanel", crashPanel);
+        Set(s, "instructionPanel", instructions);
+        Set(s, "_checkBhs", countries);
+        Set(s, "roundButton", round);
+        Set(s, "parent", splashScreen);
+        Set(s, "loaderText", loaderText);
+        Set(s, "textPleasewait", pleaseWait);
+        Set(s, "versionText", version);
+        Set(countries, "_splashClass", s);
+    }
+
+    static IPConsentPanel IPConsent(Transform canvas)
+    {
+        var ipPanel = Obj("IPConsentPanel", canvas, false).AddComponent<IPConsentPanel>();
+        var ipInfo = Obj("Info", ipPanel.transform, false);
+        Label("Title", ipInfo.transform, key: "ip_title");
+        Label("Message", ipInfo.transform, key: "ip_content");
+        Btn("Accept", ipInfo.transform, "ip_yes", ipPanel.OnAccept);
+        Btn("Decline", ipInfo.transform, "ip_no", ipPanel.OnDecline);
+        Set(ipPanel, "infoPanel", ipInfo);
+        return ipPanel;
+    }
+
+    /// <summary>The language panel: one LanguageButton per offered language, named by its key, and an
+    /// OK button that applies the choice.</summary>
+    static LanguagePanelController LanguagePanel(Transform canvas, string name, ChangeTitle title)
+    {
+        var panel = Obj(name, canvas, false).AddComponent<LanguagePanelController>();
+        Label("Title", panel.transform, "Language");
+        var wrapper = Obj("Buttons", panel.transform);
+        foreach (var (key, shown) in Languages)
+        {
+            var entry = Obj(key, wrapper.transform).AddComponent<LanguageButton>();
+            Label("Label", entry.transform, shown);
+            Set(entry, "highlight", Obj("Selected", entry.transform, false));
+            var button = entry.gameObject.AddComponent<Button>();
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, entry.Selected);
+        }
+        var changes = panel.gameObject.AddComponent<ChangeTexts>();
+        changes.panelParent = panel;
+        Btn("OK", panel.transform, null, changes.changes);
+        Set(panel, "buttonWrapper", wrapper);
+        Set(panel, "closeButton", Btn("Close", panel.transform, null, panel.Hide).gameObject);
+        return panel;
+    }
+
+    static void ArMode()
+    {
+        MainCamera();
+        Obj("ARSceneController").AddComponent<ARSceneController>().tag = WOWConfig.TAG_SCENE_CONTROLLER;
+    }
+
+    static void VrMode()
+    {
+        MainCamera();
+        Obj("VRModeController").tag = WOWConfig.TAG_SCENE_CONTROLLER;
+    }
+
+    static void HoloMode()
+    {
+        MainCamera();
+        Obj("Holomode");
+    }
+
+    static void LockMode()
+    {
+        MainCamera();
+        Obj("CameraFeature");
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// One entry of the language panel; the object's name is the language key.
+/// </summary>
+public class LanguageButton : MonoBehaviour
+{
+    public bool selected;
+    [SerializeField] private GameObject highlight;
+
+    /// <summary>
+    /// Selects this entry alone among its siblings.
+    /// </summary>
+    public void Selected()
+    {
+        foreach (LanguageButton button in transform.parent.GetComponentsInChildren<LanguageButton>(true))
+        {
+            button.SetSelected(button == this);
+        }
+    }
+
+    private void SetSelected(bool isSelected)
+    {
+        selected = isSelected;
+        if (highlight != null)
+        {
+            highlight.SetActive(isSelected);
+        }
+    }
+}

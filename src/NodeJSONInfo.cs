@@ -1,0 +1,9 @@
+/// <summary>
+/// JSON shape of a product info file, read with JsonUtility.
+/// </summary>
+[System.Serializable]
+public class NodeJSONInfo
+{
+    public string update;
+    public NodeJSONText[] desc;
+}
