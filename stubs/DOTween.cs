@@ -82,7 +82,7 @@ namespace DG.Tweening
             }
         }
 
-        public static void Clear() => active.Clear();
+        public static void Clear() { active.Clear(); hooked = false; }
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {

@@ -38,6 +38,7 @@ namespace UnityEngine
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) =>
             new AssetBundleCreateRequest { assetBundle = LoadFromFile(path), isDone = true, progress = 1f };
         public static AssetBundle[] GetAllLoadedAssetBundles() => loaded.ToArray();
+        internal static void UnloadAll() => loaded.Clear();
 
         internal static AssetBundle LoadFromMemory(byte[] data)
         {

@@ -20,7 +20,7 @@ namespace UnityEngine
         internal static readonly List<(MonoBehaviour target, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
         static readonly MainThreadScheduler scheduler = new MainThreadScheduler();
-        static (string name, AsyncOperation op)? pendingScene;
+        static (string name, AsyncOperation op, int frame)? pendingScene;
 
         public static bool Building { get; internal set; }
         public static string ActiveScene { get; private set; } = string.Empty;
@@ -54,6 +54,18 @@ namespace UnityEngine
             roots.Clear(); invokes.Clear(); destroys.Clear(); Coroutines.all.Clear();
             pendingScene = null; ActiveScene = string.Empty; FrameCount = 0; Time.time = 0; QuitRequested = false;
             Input.Clear();
+            PlayerPrefs.Reload();
+            Application.openedURLs.Clear();
+            AssetBundle.UnloadAll();
+            DG.Tweening.DOTween.Clear();
+            Vuforia.VuforiaARController.Reset();
+            Vuforia.MixedRealityController.Reset();
+            Vuforia.CameraDevice.Reset();
+            Firebase.RemoteConfig.FirebaseRemoteConfig.Reset();
+            UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.Reset();
+            Fabric.Runtime.Fabric.Initialized = false;
+            XR.XRSettings.enabled = false;
+            Ticked = null;
         }
 
         public static void LoadScene(string name) => Run(() => DoLoadScene(name));
@@ -61,7 +73,7 @@ namespace UnityEngine
         internal static AsyncOperation RequestScene(string name)
         {
             var op = new AsyncOperation { progress = 0.9f };
-            pendingScene = (name, op);
+            pendingScene = (name, op, FrameCount);
             return op;
         }
 
@@ -112,7 +124,7 @@ namespace UnityEngine
                     destroys.Remove(d);
                     DestroyNow(d.obj);
                 }
-                if (pendingScene is { } scene)
+                if (pendingScene is { } scene && scene.frame < FrameCount)
                 {
                     pendingScene = null;
                     DoLoadScene(scene.name);

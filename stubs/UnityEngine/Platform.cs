@@ -110,6 +110,7 @@ namespace UnityEngine
                 return store;
             }
         }
+        internal static void Reload() => store = null;
         public static void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));

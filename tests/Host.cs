@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Runs the app as the player does, on a fresh app folder (and web root) per test.</summary>
+public sealed class Host : IDisposable
+{
+    public readonly string Folder = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
+    public readonly List<string> Log = new List<string>();
+    public Settings Settings;
+
+    public Host(Action<Settings> configure = null)
+    {
+        Settings = new Settings { AppFolder = Path.Combine(Folder, "app"), WebRoot = Path.Combine(Folder, "web") };
+        configure?.Invoke(Settings);
+        Debug.Sink = Log.Add;
+        App.Start(Settings);
+    }
+
+    /// <summary>The app started again on the same folder: a later launch.</summary>
+    public void Relaunch(Action<Settings> configure = null)
+    {
+        configure?.Invoke(Settings);
+        App.Start(Settings);
+    }
+
+    /// <summary>First launch taken through the language panel, consent and instructions to the AR scene.</summary>
+    public void ToArScene(string language = "english_uk")
+    {
+        App.Wait(1.1f);
+        App.Click("Canvas/LanguagePanel/Buttons/" + language);
+        App.Click("Canvas/LanguagePanel/OK");
+        App.Wait(0.1f);
+        App.Click("Canvas/CrashConsentPanel/Info/Accept");
+        App.Click("Canvas/InstructionPanel/Skip");
+        App.Wait(0.2f);
+    }
+
+    /// <summary>A file the web stand-in answers for a URL's host and path.</summary>
+    public void Serve(string hostAndPath, string content) => Serve(hostAndPath, System.Text.Encoding.UTF8.GetBytes(content));
+    public void Serve(string hostAndPath, byte[] content)
+    {
+        var path = Path.Combine(Settings.WebRoot, hostAndPath);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, content);
+    }
+
+    public static GameObject At(string path) => Ui.Find(path) ?? throw new Xunit.Sdk.XunitException("no object " + path);
+    public static bool Shown(string path) => Ui.Find(path)?.activeInHierarchy == true;
+    public static string TextOf(string path) => At(path).GetComponent<Text>().text;
+
+    public void Dispose()
+    {
+        Debug.Sink = Console.WriteLine;
+        try { Directory.Delete(Folder, true); } catch (IOException) { }
+    }
+}
