@@ -85,7 +85,7 @@ public static partial class Scenes
         var version = Label("Version", splashScreen.transform);
         var round = Obj("RoundButton", splashScreen.transform, false);
 
-        var languagePanel = LanguagePanel(canvas, "LanguagePanel", null);
+        var languagePanel = LanguagePanel(canvas, "LanguagePanel", false);
 
         var crashPanel = Obj("CrashConsentPanel", canvas, false).AddComponent<CrashlyticConsentPanel>();
         var crashInfo = Obj("Info", crashPanel.transform, false);
@@ -109,6 +109,7 @@ public static partial class Scenes
         var ipPanel = IPConsent(canvas);
 
         var countries = Obj("DownloadLanguageList").AddComponent<DownloadLanguageList>();
+        UnityEditor.Events.UnityEventTools.AddPersistentListener(ipPanel.GetComponentsInChildren<Button>(true)[0].onClick, countries.download_bahasa);
 
         var s = Obj("Splash Controller").AddComponent<splash>();
         Set(s, "_loaderBar", loaderBar);
@@ -130,7 +131,7 @@ public static partial class Scenes
     static IPConsentPanel IPConsent(Transform canvas)
     {
         var ipPanel = Obj("IPConsentPanel", canvas, false).AddComponent<IPConsentPanel>();
-        var ipInfo = Obj("Info", ipPanel.transform, false);
+        var ipInfo = Obj("Info", ipPanel.transform);
         Label("Title", ipInfo.transform, key: "ip_title");
         Label("Message", ipInfo.transform, key: "ip_content");
         Btn("Accept", ipInfo.transform, "ip_yes", ipPanel.OnAccept);
@@ -140,32 +141,52 @@ public static partial class Scenes
     }
 
     /// <summary>The language panel: one LanguageButton per offered language, named by its key, and an
-    /// OK button that applies the choice.</summary>
-    static LanguagePanelController LanguagePanel(Transform canvas, string name, ChangeTitle title)
+    /// OK button that applies the choice. The AR scene's panel also marks the chosen entry and checks
+    /// the new language's UI file.</summary>
+    static LanguagePanelController LanguagePanel(Transform parent, string name, bool inArScene)
     {
-        var panel = Obj(name, canvas, false).AddComponent<LanguagePanelController>();
-        Label("Title", panel.transform, "Language");
+        var panel = Obj(name, parent, false).AddComponent<LanguagePanelController>();
+        var title = Label("Title", panel.transform, "Language");
         var wrapper = Obj("Buttons", panel.transform);
+        var changes = panel.gameObject.AddComponent<ChangeTexts>();
+        changes.panelParent = panel;
+        var ok = Btn("OK", panel.transform, null, changes.changes);
+        Set(panel, "buttonWrapper", wrapper);
+        Set(panel, "closeButton", Btn("Close", panel.transform, null, panel.Hide).gameObject);
+        ChangeTitle changeTitle = null;
+        GameObject rounded = null;
+        if (inArScene)
+        {
+            rounded = Obj("Rounded", panel.transform);
+            Img("Circle", rounded.transform);
+            Label("Name", rounded.transform);
+            changeTitle = panel.gameObject.AddComponent<ChangeTitle>();
+            Set(changeTitle, "_title", title);
+            Set(changeTitle, "_textOk", ok.GetComponentInChildren<Text>(true));
+            Set(changeTitle, "roundButton", rounded);
+            changeTitle.content = wrapper;
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(ok.onClick, () => Language.Instance.CheckUIUpdate());
+        }
         foreach (var (key, shown) in Languages)
         {
             var entry = Obj(key, wrapper.transform).AddComponent<LanguageButton>();
             Label("Label", entry.transform, shown);
+            Img("Flag", entry.transform);
             Set(entry, "highlight", Obj("Selected", entry.transform, false));
             var button = entry.gameObject.AddComponent<Button>();
             UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, entry.Selected);
+            if (inArScene)
+            {
+                var download = entry.gameObject.AddComponent<downloadlanguage>();
+                download.btn_bahasa = button;
+                download.rounded = rounded;
+                download.bahasa_font1 = new Font { name = "jw_font" };
+                download.bahasa_font2 = new Font { name = "tcc_font" };
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, () => download.downloadbahasa(button));
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, () => changeTitle.SelectLanguage(entry.gameObject));
+            }
         }
-        var changes = panel.gameObject.AddComponent<ChangeTexts>();
-        changes.panelParent = panel;
-        Btn("OK", panel.transform, null, changes.changes);
-        Set(panel, "buttonWrapper", wrapper);
-        Set(panel, "closeButton", Btn("Close", panel.transform, null, panel.Hide).gameObject);
         return panel;
-    }
-
-    static void ArMode()
-    {
-        MainCamera();
-        Obj("ARSceneController").AddComponent<ARSceneController>().tag = WOWConfig.TAG_SCENE_CONTROLLER;
     }
 
     static void VrMode()

@@ -112,6 +112,7 @@ public class DownloadManager : MonoBehaviour {
 	public static IEnumerator _OnlyResult(string aURL, Action<string> aCallback)
 	{
 		UnityWebRequest uwr = new UnityWebRequest(aURL, UnityWebRequest.kHttpVerbGET);
+		uwr.downloadHandler = new DownloadHandlerBuffer();
 		yield return uwr.SendWebRequest();
 
 		// On a network or HTTP error the callback is never invoked, so a caller waiting for it

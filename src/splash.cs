@@ -71,6 +71,7 @@ public class splash : MonoBehaviour
 			// vary by device locale.
 			PlayerPrefs.SetString("lastDate", DateTime.Now.ToString("dd/MM/yyyy"));
 		}
+		new RalveZa.WoW.Language.SetBenua().SetNamaBenua();
 		this._loaderBar.gameObject.SetActive(false);
 		this.textPleasewait.gameObject.SetActive(false);
 		// Worked example: 1080x1920 px at 400 dpi gives 2.7 x 4.8 in, a diagonal of about 5.5 in,

@@ -31,6 +31,13 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action builder) => sceneBuilders[name] = builder;
 
+        /// <summary>Takes an object out of the scene, as a prefab asset that Instantiate copies.</summary>
+        public static GameObject Prefab(GameObject go)
+        {
+            RemoveRoot(go);
+            return go;
+        }
+
         internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => roots.Remove(go);
         public static IEnumerable<GameObject> Roots() => roots.Where(r => !r.destroyed).ToList();
