@@ -91,14 +91,32 @@ public static class App
         EngineHost.Frame();
     }
 
-    /// <summary>Static fields start over, as in a new process.</summary>
+    static Dictionary<FieldInfo, object> initialStatics;
+
+    /// <summary>Static fields start over, as in a new process: the values the type initializers gave
+    /// are put back, objects and collections among them made new.</summary>
     static void ResetStatics(Assembly assembly)
     {
-        foreach (var type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+        if (initialStatics == null)
         {
-            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
+            initialStatics = new Dictionary<FieldInfo, object>();
+            foreach (var type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral) initialStatics[f] = f.GetValue(null);
+            }
+        }
+        foreach (var (field, value) in initialStatics)
+        {
+            bool fresh = value != null && !(value is string) && !(value is Delegate) && !value.GetType().IsValueType && !value.GetType().Name.StartsWith("<");
+            if (!field.IsInitOnly) field.SetValue(null, fresh ? Activator.CreateInstance(value.GetType(), true) : value);
+            else if (fresh)
+            {
+                var blank = Activator.CreateInstance(value.GetType(), true);
+                foreach (var f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    f.SetValue(value, f.GetValue(blank));
+            }
         }
     }
 

@@ -15,7 +15,7 @@ public static partial class Scenes
         ("Rabbit", "Rabbit", "animal", "", new[] { "Play", "Lock", "HoloMode" }, 2, "Carrot"),
         ("Carrot", "Carrot", "food", "", new[] { "Lock" }, 2, ""),
         ("Special_jw_Mosasaurus", "Mosasaurus", "jw", "mellero", new[] { "Play", "Skeleton", "Driver", "Lock", "HoloMode", "VRAR", "VRMode" }, 2, ""),
-        ("Velociraptor", "Velociraptor", "jw", "ES", new[] { "Play", "Lock", "HoloMode", "VRAR" }, 0, ""),
+        ("Velociraptor", "Velociraptor", "jw", "", new[] { "Play", "Lock", "HoloMode", "VRAR" }, 0, ""),
     };
 
     static Sprite Art(string name) => new Sprite { name = name };

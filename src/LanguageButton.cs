@@ -19,6 +19,17 @@ public class LanguageButton : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The stored language's entry shows as selected whenever the panel opens.
+    /// </summary>
+    void OnEnable()
+    {
+        if (name.Equals(PlayerPrefs.GetString("currentLanguage")))
+        {
+            Selected();
+        }
+    }
+
     private void SetSelected(bool isSelected)
     {
         selected = isSelected;

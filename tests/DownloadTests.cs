@@ -50,6 +50,7 @@ public class DownloadTests
         Assert.Equal("Omitir", Language.Instance.GetTranslation(Language.TextType.UI, "tutorial_skip"));
         Assert.True(Shown(Notice + "ImageSuccess"));
 
+        File.Delete(Path.Combine(host.Settings.WebRoot, "storage.example/app_files/UI/TCCUI_bahasa.txt"));
         Language.Instance.SetNextLanguage("bahasa");
         EngineHost.Run(Language.Instance.CheckUIUpdate);
         App.Wait(1f);

@@ -18,6 +18,8 @@ public sealed class Host : IDisposable
     public Host(Action<Settings> configure = null)
     {
         Settings = new Settings { AppFolder = Path.Combine(Folder, "app"), WebRoot = Path.Combine(Folder, "web") };
+        foreach (var file in Directory.GetFiles(Settings.DefaultWebRoot(), "*", SearchOption.AllDirectories))
+            Serve(Path.GetRelativePath(Settings.DefaultWebRoot(), file), File.ReadAllBytes(file));
         configure?.Invoke(Settings);
         Debug.Sink = Log.Add;
         App.Start(Settings);
@@ -40,6 +42,25 @@ public sealed class Host : IDisposable
         App.Click("Canvas/CrashConsentPanel/Info/Accept");
         App.Click("Canvas/InstructionPanel/Skip");
         App.Wait(0.2f);
+    }
+
+    /// <summary>First launch on to the AR scene, its first-visit pop-ups closed: ready for cards.</summary>
+    public void ToCards()
+    {
+        ToArScene();
+        App.Click("Canvas/PopUps/IPConsentPanel/Info/Accept");
+        App.Click("Canvas/PopUps/LanguagePanel/OK");
+        App.Wait(1f);
+        NotificationPanelController.Instance.HideNotification();
+    }
+
+    /// <summary>A card seen by the camera, downloaded with permission, until its model shows.</summary>
+    public static void ShowCard(string marker, float seconds = 5f)
+    {
+        App.Marker(marker, true);
+        if (Shown("Canvas/DownloadPermission")) App.Click("Canvas/DownloadPermission/Yes");
+        if (Shown("Canvas/DownloadPermissionJW")) App.Click("Canvas/DownloadPermissionJW/Yes");
+        App.Wait(seconds);
     }
 
     /// <summary>A file the web stand-in answers for a URL's host and path.</summary>

@@ -395,6 +395,8 @@ namespace Vuforia
                     // The rotation targets in ResetRotation and the rotated placement are based on
                     // ModelController's parent.
                     parentModel = modelController.transform.parent.gameObject;
+                    maindata.vrmodeobj = gameObject;
+                    maindata.vrmchild = parentModel;
                     model = modelController.model;
                     bone = modelController.bone;
                     targetFoodModel = modelController.foodTarget;

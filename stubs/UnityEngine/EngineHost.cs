@@ -63,6 +63,7 @@ namespace UnityEngine
             Input.Clear();
             PlayerPrefs.Reload();
             Application.openedURLs.Clear();
+            WebRoot.Requests.Clear();
             AssetBundle.UnloadAll();
             DG.Tweening.DOTween.Clear();
             Vuforia.VuforiaARController.Reset();

@@ -2,6 +2,7 @@
 // the pointer event interfaces and RectTransformUtility. Nothing is drawn; the player prints it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -15,8 +16,11 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => runtime.Clear();
         protected void Call(params object[] args)
         {
-            foreach (var d in persistent.ToArray()) d.DynamicInvoke(args);
-            foreach (var d in runtime.ToArray()) d.DynamicInvoke(args);
+            foreach (var d in persistent.Concat(runtime).ToArray())
+            {
+                try { d.DynamicInvoke(args); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
         }
     }
 

@@ -14,9 +14,12 @@ namespace UnityEngine
         /// <summary>The folder that answers http(s) requests; null means no network.</summary>
         public static string Path { get; set; }
         public const float RequestSeconds = 0.5f;
+        /// <summary>Every URL asked for, in order, so a run can be read back.</summary>
+        public static readonly System.Collections.Generic.List<string> Requests = new System.Collections.Generic.List<string>();
 
         internal static (byte[] data, string error, long code) Fetch(string url)
         {
+            Requests.Add(url);
             try
             {
                 if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
