@@ -58,8 +58,12 @@ public sealed class Host : IDisposable
     public static void ShowCard(string marker, float seconds = 5f)
     {
         App.Marker(marker, true);
-        if (Shown("Canvas/DownloadPermission")) App.Click("Canvas/DownloadPermission/Yes");
-        if (Shown("Canvas/DownloadPermissionJW")) App.Click("Canvas/DownloadPermissionJW/Yes");
+        foreach (var panel in new[] { "Canvas/DownloadPermission/", "Canvas/DownloadPermissionJW/" })
+            if (Shown(panel))
+            {
+                App.Click(panel + "Reminder");
+                App.Click(panel + "Yes");
+            }
         App.Wait(seconds);
     }
 
