@@ -189,6 +189,29 @@ public static class App
         EngineHost.Frame();
     }
 
+    /// <summary>A finger pressed on a UI object at (x, y) from its pivot and held there.</summary>
+    public static void Drag(string path, float x, float y)
+    {
+        var go = Active(path);
+        var data = new UnityEngine.EventSystems.PointerEventData(null) { position = go.transform.position + new Vector3(x, y, 0) };
+        EngineHost.Frame(() =>
+        {
+            foreach (var h in go.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(data);
+            foreach (var h in go.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(data);
+        });
+    }
+
+    /// <summary>The finger lifted from a UI object.</summary>
+    public static void Release(string path)
+    {
+        var go = Active(path);
+        var data = new UnityEngine.EventSystems.PointerEventData(null) { position = go.transform.position };
+        EngineHost.Frame(() =>
+        {
+            foreach (var h in go.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>()) h.OnPointerUp(data);
+        });
+    }
+
     public static void Key(KeyCode key)
     {
         Input.PressKey(key);
@@ -215,6 +238,13 @@ public static class App
             {
                 if (img.fillAmount < 1f) parts.Add("fill " + img.fillAmount.ToString("F2", CultureInfo.InvariantCulture));
                 if (img.sprite != null && img.sprite.name.Length > 0) parts.Add("picture " + img.sprite.name);
+            }
+            if (go.GetComponent<Renderer>() is Renderer r && r.enabled)
+                parts.Add("at " + go.transform.position + " turned " + go.transform.eulerAngles.y.ToString("F0", CultureInfo.InvariantCulture) + " scale " + go.transform.lossyScale.x.ToString("F2", CultureInfo.InvariantCulture));
+            if (go.GetComponent<Animator>() is Animator anim && anim.isActiveAndEnabled)
+            {
+                int state = anim.GetCurrentAnimatorStateInfo(0).shortNameHash;
+                parts.Add("playing " + (anim.states.FirstOrDefault(st => Animator.StringToHash(st.name) == state)?.name ?? anim.defaultState));
             }
             if (go.GetComponent<Toggle>() is Toggle tg) parts.Add(tg.isOn ? "[on]" : "[off]");
             if (go.GetComponent<Button>() is Button b) parts.Add(b.enabled ? "[button]" : "[button disabled]");

@@ -12,7 +12,7 @@ public static class Program
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         App.Start(Settings.Parse(args));
-        Console.WriteLine("Ready. Commands: show, click PATH, tap PATH, marker NAME found|lost, touch X Y DX DY [X2 Y2 DX2 DY2], key Escape, axis Horizontal|Vertical VALUE, wait SECONDS, quit");
+        Console.WriteLine("Ready. Commands: show, click PATH, tap PATH, marker NAME found|lost, touch X Y DX DY [X2 Y2 DX2 DY2], drag PATH X Y, release PATH, key Escape, axis Horizontal|Vertical VALUE, wait SECONDS, quit");
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -51,6 +51,11 @@ public static class Program
                 }).ToArray();
                 App.Touch(fingers);
                 break;
+            case "drag":
+                var parts = rest.Split(' ');
+                App.Drag(string.Join(" ", parts.Take(parts.Length - 2)), F(parts[^2]), F(parts[^1]));
+                break;
+            case "release": App.Release(rest); break;
             case "key": App.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[0])); break;
             case "axis": App.Axis(a[0], F(a[1])); break;
             case "wait": App.Wait(F(a[0])); break;

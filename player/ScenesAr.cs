@@ -47,6 +47,7 @@ public static partial class Scenes
         stick.enabled = false;
         stick.raycastTarget = false;
         stick.rectTransform.sizeDelta = new Vector2(300, 300);
+        stick.rectTransform.pivot = Vector2.zero;
         stick.gameObject.AddComponent<VJHandler>();
         Img("Knob", stick.transform);
         ar.joystick = joystick;
@@ -81,8 +82,10 @@ public static partial class Scenes
         UnityEventTools.AddPersistentListener(ok.onClick, () => arCamera.SetActive(true));
         var ipConsent = IPConsent(popUps.transform);
 
+        var favMenu = Obj("panggilmenu").AddComponent<active_menu_fav>();
+        favMenu.finderMarker = finder;
         foreach (bool jw in new[] { false, true })
-            Menu(canvas, ar, jw, hint, settings, languageItem, languagePanel.gameObject);
+            Menu(canvas, ar, jw, hint, settings, languageItem, languagePanel.gameObject, favMenu, arCamera);
         ar.rotateButton = Btn("Rotate", canvas, null, null, false);
         UnityEventTools.AddPersistentListener(ar.rotateButton.onClick, ar.rotateButton.gameObject.AddComponent<RotateButton>().OnClick);
         ar.loadingScreen = Obj("LoadingScreen", canvas, false);
@@ -111,7 +114,6 @@ public static partial class Scenes
         Btn("Close", info.panel.transform, "permission_repeat_close", info.Hide);
         ar.infoPanel = info;
 
-        Obj("panggilmenu").AddComponent<active_menu_fav>().finderMarker = finder;
 
         var instructions = Obj("Instructions", canvas, false);
         instructions.AddComponent<CloseOnTouch>();
@@ -125,7 +127,7 @@ public static partial class Scenes
 
         var trackers = Obj("ARImageTrackers");
         ar.ARImageTrackers = trackers;
-        foreach (var card in Cards) Card(trackers.transform, card);
+        foreach (var card in Cards) Card(trackers.transform, card).transform.localPosition = new Vector3(2f * trackers.transform.childCount - 2f, 0, 0);
     }
 
     /// <summary>The loader template (a prefab) that download_asset runs on for each model.</summary>
@@ -141,7 +143,7 @@ public static partial class Scenes
         return EngineHost.Prefab(loader).transform;
     }
 
-    static void Card(Transform parent, (string marker, string product, string category, string reseller, string[] events, int rotDeft, string food) card)
+    static GameObject Card(Transform parent, (string marker, string product, string category, string reseller, string[] events, int rotDeft, string food) card)
     {
         var target = Obj("ImageTarget_" + card.marker, parent);
         target.AddComponent<ImageTargetBehaviour>().trackableName = card.marker;
@@ -157,10 +159,11 @@ public static partial class Scenes
         handler.foodName = card.food;
         handler.img_hint = new Image[0];
         handler.otherObject = new Transform[0];
+        return target;
     }
 
     /// <summary>One theme's menu: header, sub-menus, camera panel, drive panel, icon menu and logos.</summary>
-    static void Menu(Transform canvas, ARSceneController ar, bool jw, GameObject hint, GameObject settings, Button languageItem, GameObject languagePanel)
+    static void Menu(Transform canvas, ARSceneController ar, bool jw, GameObject hint, GameObject settings, Button languageItem, GameObject languagePanel, active_menu_fav favMenu, GameObject arCamera)
     {
         string s = jw ? "JW" : "";
         var panel = Obj("Menu" + s, canvas, false);
@@ -250,6 +253,7 @@ public static partial class Scenes
         Label("Label", sound, "mute");
         UnityEventTools.AddPersistentListener(sound.GetComponent<Button>().onClick, () => menus.soundOnOff(sound.gameObject));
         UnityEventTools.AddPersistentListener(fav.transform.GetChild(3).GetComponent<Button>().onClick, menus.ClickMenuVRMode);
+        Btn("Home", header.transform, null, () => favMenu.resetUI(fav, drivePanel, header, hint, arCamera));
 
         if (jw)
         {

@@ -95,8 +95,8 @@ public class FeedingAnim : MonoBehaviour {
         }
 
         Debug.Log("DETECTED" + detected);
-        // Until detected is set, the animal turns toward the food and walks with tracker rotation
-        // off. After that, AnimalEat takes over.
+        // Until the food is within distance (detected), the animal turns toward the food and walks
+        // with tracker rotation off. After that, AnimalEat takes over.
         if (!detected) {
             tracker.EnableRotation(false);
             LookAndTranslate(ARSceneController.Instance.GetFood().targetFoodModel.transform);
@@ -184,6 +184,7 @@ public class FeedingAnim : MonoBehaviour {
             {
                 _transform.position = Vector3.MoveTowards(_transform.position, foodItem.position, speed * Time.deltaTime);
             }
+            detected = Vector3.Distance(_transform.position, foodItem.position) < distance;
                 
             anim.SetBool("idle", false);
             anim.SetBool("walk", true);

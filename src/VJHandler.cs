@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityStandardAssets.CrossPlatformInput;
 
 /// <summary>
 /// Virtual joystick; InputDirection stays inside the unit circle and is zero while the stick is not
@@ -39,6 +40,8 @@ public class VJHandler : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointe
         InputDirection = new Vector3(x, y, 0);
         // Diagonal drags can go past a length of 1, so they are normalized back onto the circle.
         InputDirection = (InputDirection.magnitude > 1) ? InputDirection.normalized : InputDirection;
+        CrossPlatformInputManager.SetAxis("Horizontal", InputDirection.x);
+        CrossPlatformInputManager.SetAxis("Vertical", InputDirection.y);
 
         // The knob moves at most one third of the container size from its centre.
         joystick.rectTransform.anchoredPosition = new Vector3(InputDirection.x * (jsContainer.rectTransform.sizeDelta.x / 3), InputDirection.y * jsContainer.rectTransform.sizeDelta.y / 3);
@@ -53,6 +56,8 @@ public class VJHandler : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointe
     public void OnPointerUp(PointerEventData ped)
     {
         InputDirection = Vector3.zero;
+        CrossPlatformInputManager.SetAxis("Horizontal", 0f);
+        CrossPlatformInputManager.SetAxis("Vertical", 0f);
         joystick.rectTransform.anchoredPosition = Vector3.zero;
     }
 }
