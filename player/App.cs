@@ -180,12 +180,15 @@ public static class App
         EngineHost.Frame(() => card.SetStatus(found ? TrackableBehaviour.Status.TRACKED : TrackableBehaviour.Status.NO_POSE));
     }
 
-    /// <summary>Fingers moving on the screen for one frame, then lifted.</summary>
+    /// <summary>Fingers put down at their positions, moved by their deltas in the next frame, then lifted.</summary>
     public static void Touch(params UnityEngine.Touch[] fingers)
     {
-        Input.SetTouches(fingers.Select(f => { f.phase = TouchPhase.Moved; return f; }).ToArray());
+        var moves = fingers.Select(f => f.deltaPosition).ToArray();
+        Input.SetTouches(fingers.Select(f => { f.phase = TouchPhase.Began; f.deltaPosition = Vector2.zero; return f; }).ToArray());
         EngineHost.Frame();
-        Input.SetTouches(fingers.Select(f => { f.phase = TouchPhase.Ended; f.deltaPosition = Vector2.zero; return f; }).ToArray());
+        Input.SetTouches(fingers.Select((f, i) => { f.phase = TouchPhase.Moved; f.position += moves[i]; f.deltaPosition = moves[i]; return f; }).ToArray());
+        EngineHost.Frame();
+        Input.SetTouches(fingers.Select((f, i) => { f.phase = TouchPhase.Ended; f.position += moves[i]; f.deltaPosition = Vector2.zero; return f; }).ToArray());
         EngineHost.Frame();
     }
 

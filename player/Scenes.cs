@@ -189,21 +189,76 @@ public static partial class Scenes
         return panel;
     }
 
+    /// <summary>VR mode: the card's VR model in a viewer, with the stereo division and the loaders.</summary>
     static void VrMode()
     {
-        MainCamera();
-        Obj("VRModeController").tag = WOWConfig.TAG_SCENE_CONTROLLER;
+        var camera = Obj("ARCamera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<BackgroundOff>();
+        Obj("BackgroundPlane", camera.transform).AddComponent<Vuforia.BackgroundPlaneBehaviour>();
+        var canvas = Obj("Canvas").transform;
+        var vr = Obj("VRModeController").AddComponent<VRModeController>();
+        vr.tag = WOWConfig.TAG_SCENE_CONTROLLER;
+        vr.VR = Obj("VR");
+        vr.back_tcc = Btn("Back", canvas, "permission_repeat_close", vr.GetScene, false).gameObject;
+        vr.back_jw = Btn("BackJW", canvas, "permission_repeat_close", vr.GetScene, false).gameObject;
+        vr.vrtcc = Btn("Viewer", canvas, null, vr.SetViewModeVR, false).gameObject;
+        vr.vrjw = Btn("ViewerJW", canvas, null, vr.SetViewModeVR, false).gameObject;
+        Btn("AR", canvas, null, vr.SetViewModeAR);
+        vr.stereoDivision = Img("StereoDivision", canvas, false).gameObject;
+        vr.loadscene = Obj("LoadingScreen", canvas, false);
+        vr.loadSceneJW = Obj("LoadingScreenJW", canvas, false);
+        vr.downloadScreen = Obj("DownloadScreen", canvas, false);
+        vr.downloadProgress = Label("Progress", vr.downloadScreen.transform);
+        vr.downloadScreenJW = Obj("DownloadScreenJW", canvas, false);
+        vr.downloadProgressJW = Label("Progress", vr.downloadScreenJW.transform);
+        UnityEditor.Events.UnityEventTools.AddPersistentListener(Btn("BackAR", canvas, null, null).onClick, vr.GetScene);
     }
 
+    /// <summary>Holo mode: four slots of a hologram pyramid under VR's first child.</summary>
     static void HoloMode()
     {
         MainCamera();
-        Obj("Holomode");
+        var canvas = Obj("Canvas").transform;
+        var holo = Obj("Holomode").AddComponent<Holomode>();
+        holo.VR = Obj("VR");
+        var slots = Obj("Pyramid", holo.VR.transform);
+        for (int i = 0; i < 4; i++) Obj("Slot" + (i + 1), slots.transform).transform.localEulerAngles = new Vector3(0, 90 * i, 0);
+        holo.nameHolo = System.Array.ConvertAll(Cards, c => c.product);
+        holo.scaleHolo = System.Array.ConvertAll(Cards, c => 1f);
+        holo.scaleParent = System.Array.ConvertAll(Cards, c => 0.5f);
+        holo.loadscene = Obj("LoadingScreen", canvas, false);
+        holo.loadSceneJW = Obj("LoadingScreenJW", canvas, false);
+        holo.back_tcc = Btn("Back", canvas, "permission_repeat_close", holo.back, false).gameObject;
+        holo.back_jw = Btn("BackJW", canvas, "permission_repeat_close", holo.back, false).gameObject;
     }
 
+    /// <summary>Lock mode: the model alone on the camera picture, to turn, zoom and photograph.</summary>
     static void LockMode()
     {
-        MainCamera();
-        Obj("CameraFeature");
+        MainCamera(typeof(CameraDeviceController));
+        var canvas = Obj("Canvas").transform;
+        var feature = Obj("CameraFeature").AddComponent<CameraFeature>();
+        Set(feature, "minSize", 0.5f);
+        Set(feature, "maxSize", 3f);
+        Set(feature, "panSpeed", 0.25f);
+        feature.VR = Obj("VR");
+        feature.loadscene = Obj("LoadingScreen", canvas, false);
+        feature.loadSceneJW = Obj("LoadingScreenJW", canvas, false);
+        foreach (var jw in new[] { false, true })
+        {
+            string s = jw ? "JW" : "";
+            var unlock = Obj("Unlock" + s, canvas, false);
+            Btn("Back", unlock.transform, "permission_repeat_close", feature.back);
+            Btn("Locked", unlock.transform, null, feature.back, false);
+            Btn("SwapCamera", unlock.transform, null, feature.SwapCamera);
+            var reset = Btn("Reset" + s, canvas, null, feature.ResetModel, false).gameObject;
+            var actions = Obj(jw ? "ActionJW" : "Action", canvas, false);
+            Btn("Play", actions.transform, null, feature.TapAnim);
+            Btn("Playing", actions.transform, null, null, false).interactable = false;
+            if (jw) { feature.unlock_jw = unlock; feature.action_jw = actions; feature.resetButtonJW = reset; }
+            else { feature.unlock = unlock; feature.BtnObj = actions; feature.resetButton = reset; }
+        }
     }
 }

@@ -62,6 +62,7 @@ public class VRModeController : MonoBehaviour
     {
         category = Language.Instance.GetCategory();
         ShowLoadingScreen(true);
+        ShowUI();
 
         // Needs markerName to have been set by VRButton before this scene loaded.
         StartCoroutine(CheckVRAssetBundle(WOWAppData.Instance.markerName));
