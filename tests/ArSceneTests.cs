@@ -80,7 +80,7 @@ public class ArSceneTests
         ShowCard(Dino, 2f);
         Assert.True(ModelOf(Dino).activeInHierarchy);
         host.Relaunch();
-        App.Wait(0.2f);
+        Loaded();
         ShowCard(Dino);
         Assert.True(ModelOf(Dino).activeInHierarchy);
         Assert.Equal(0, BundleRequests());
@@ -93,7 +93,7 @@ public class ArSceneTests
         host.ToCards();
         ShowCard(Dino);
         host.Relaunch(s => s.WebRoot = null);
-        App.Wait(0.1f);
+        Loaded();
         ShowCard(Dino);
         Assert.True(ModelOf(Dino).activeInHierarchy);
         ShowCard("Mars");
@@ -155,7 +155,7 @@ public class ArSceneTests
         Assert.Equal(1f, music.volume);
 
         host.Relaunch(s => s.Dpi = 0);
-        App.Wait(0.2f);
+        Loaded();
         ShowCard(Dino);
         Assert.False(ARSceneController.Instance.VRARModeButton.interactable);
         Assert.True(ARSceneController.Instance.playButton.interactable);

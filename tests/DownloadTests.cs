@@ -147,7 +147,7 @@ public class DownloadTests
         host.Serve("developer.studio.example/api/1.0/misc/getipcountry", "spain");
         PlayerPrefs.SetInt("isIPAllowed", 1);
         EngineHost.Run(Object.FindObjectOfType<DownloadLanguageList>().download_bahasa);
-        App.Wait(1f);
+        App.Wait(2f);
         Assert.Equal("spanish", PlayerPrefs.GetString("country"));
         Assert.Equal("jw", PlayerPrefs.GetString("currentCategory"));
         Assert.Equal("spain", PlayerPrefs.GetString("location"));
@@ -156,7 +156,7 @@ public class DownloadTests
         host.Relaunch(s => s.WebRoot = null);
         PlayerPrefs.SetInt("isIPAllowed", 1);
         EngineHost.Run(Object.FindObjectOfType<DownloadLanguageList>().download_bahasa);
-        App.Wait(1f);
+        App.Wait(2f);
         Assert.Equal("spain", PlayerPrefs.GetString("location"));
         Assert.Equal("Wow4DPlus", EngineHost.ActiveScene);
     }

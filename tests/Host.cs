@@ -41,7 +41,7 @@ public sealed class Host : IDisposable
         App.Wait(0.1f);
         App.Click("Canvas/CrashConsentPanel/Info/Accept");
         App.Click("Canvas/InstructionPanel/Skip");
-        App.Wait(0.2f);
+        Loaded();
     }
 
     /// <summary>First launch on to the AR scene, its first-visit pop-ups closed: ready for cards.</summary>
@@ -75,6 +75,9 @@ public sealed class Host : IDisposable
         Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllBytes(path, content);
     }
+
+    /// <summary>Time for a scene load to finish.</summary>
+    public static void Loaded() => App.Wait(EngineHost.SceneLoadSeconds + 0.1f);
 
     public static GameObject At(string path) => Ui.Find(path) ?? throw new Xunit.Sdk.XunitException("no object " + path);
     public static bool Shown(string path) => Ui.Find(path)?.activeInHierarchy == true;

@@ -334,7 +334,7 @@ public class ModelUseTests
 
         SystemInfo.supportsGyroscope = true;
         EngineHost.Run(At("Canvas/Menu").GetComponent<allmenu>().ClickMenuVRMode);
-        App.Wait(0.1f);
+        Loaded();
         Assert.Equal(Dino, PlayerPrefs.GetString("nameVR"));
         Assert.Equal("dino", PlayerPrefs.GetString("category"));
         Assert.Equal("VRModeScn", EngineHost.ActiveScene);

@@ -64,7 +64,7 @@ public class StartupTests
         App.Click("Canvas/InstructionPanel/Skip");
         Assert.Equal(0, PlayerPrefs.GetInt("isFirstTime"));
         Assert.True(Shown("Canvas/Splash/LoaderBar"));
-        App.Wait(0.1f);
+        Loaded();
         Assert.Equal("Wow4DPlus", EngineHost.ActiveScene);
     }
 
@@ -105,7 +105,7 @@ public class StartupTests
         App.Click(Notice + "ActionButton");
         Assert.Contains("market://details?id=sample", Application.openedURLs);
         App.Click(Notice + "CloseButton");
-        App.Wait(0.1f);
+        Loaded();
         Assert.Equal("Wow4DPlus", EngineHost.ActiveScene);
     }
 
@@ -121,11 +121,11 @@ public class StartupTests
         Assert.Equal("loadScreen", EngineHost.ActiveScene);
 
         host.Relaunch(s => s.RemoteConfig = Config(host, "1.4", true));
-        App.Wait(0.1f);
+        Loaded();
         Assert.Equal("Wow4DPlus", EngineHost.ActiveScene);
 
         host.Relaunch(s => s.RemoteConfig = null);
-        App.Wait(0.1f);
+        Loaded();
         Assert.Equal("Wow4DPlus", EngineHost.ActiveScene);
         Assert.True(Fabric.Runtime.Fabric.Initialized);
     }

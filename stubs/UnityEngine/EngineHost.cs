@@ -15,12 +15,14 @@ namespace UnityEngine
     public static class EngineHost
     {
         public const float FrameTime = 0.02f;
+        /// <summary>How long an asynchronous scene load takes, as on a phone.</summary>
+        public const float SceneLoadSeconds = 1.2f;
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         internal static readonly List<(MonoBehaviour target, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
         static readonly MainThreadScheduler scheduler = new MainThreadScheduler();
-        static (string name, AsyncOperation op, int frame)? pendingScene;
+        static (string name, AsyncOperation op, int frame, float due)? pendingScene;
 
         public static bool Building { get; internal set; }
         public static string ActiveScene { get; private set; } = string.Empty;
@@ -78,10 +80,12 @@ namespace UnityEngine
 
         public static void LoadScene(string name) => Run(() => DoLoadScene(name));
 
-        internal static AsyncOperation RequestScene(string name)
+        internal static AsyncOperation RequestScene(string name, float seconds)
         {
-            var op = new AsyncOperation { progress = 0.9f };
-            pendingScene = (name, op, FrameCount);
+            float start = Time.time;
+            var op = new AsyncOperation();
+            op.progressPoll = () => op.isDone ? 1f : seconds <= 0 ? 0.9f : Mathf.Min(0.9f, (Time.time - start) / seconds * 0.9f);
+            pendingScene = (name, op, FrameCount, start + seconds);
             return op;
         }
 
@@ -132,11 +136,10 @@ namespace UnityEngine
                     destroys.Remove(d);
                     DestroyNow(d.obj);
                 }
-                if (pendingScene is { } scene && scene.frame < FrameCount)
+                if (pendingScene is { } scene && scene.frame < FrameCount && Time.time >= scene.due - 1e-4f)
                 {
                     pendingScene = null;
                     DoLoadScene(scene.name);
-                    scene.op.progress = 1f;
                     scene.op.isDone = true;
                 }
                 Input.EndFrame();

@@ -228,8 +228,8 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static void LoadScene(string sceneName) => EngineHost.RequestScene(sceneName);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => EngineHost.RequestScene(sceneName);
+        public static void LoadScene(string sceneName) => EngineHost.RequestScene(sceneName, 0f);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => EngineHost.RequestScene(sceneName, EngineHost.SceneLoadSeconds);
         public static Scene GetActiveScene() => new Scene { name = EngineHost.ActiveScene };
     }
 }
