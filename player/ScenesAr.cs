@@ -86,6 +86,20 @@ public static partial class Scenes
         favMenu.finderMarker = finder;
         foreach (bool jw in new[] { false, true })
             Menu(canvas, ar, jw, hint, settings, languageItem, languagePanel.gameObject, favMenu, arCamera);
+        var videoPanel = Obj("VideoPanel", canvas, false);
+        var saveVideo = videoPanel.AddComponent<SaveVideoButton>();
+        Set(saveVideo, "UIPanel", ar.menuPanel);
+        Set(saveVideo, "UICamera", uiCamera);
+        Set(saveVideo, "parentPanel", videoPanel);
+        Label("Text", videoPanel.transform, key: "vid_savevideo");
+        Btn("Save", videoPanel.transform, "ip_yes", saveVideo.OnClick);
+        Btn("Cancel", videoPanel.transform, "loading_language_cancel", saveVideo.OnCancelClick);
+        foreach (var theme in new[] { "Menu", "MenuJW" })
+        {
+            var cameraPanel = canvas.Find(theme + "/AR/Camera");
+            Set(cameraPanel.GetComponentInChildren<recvideo>(true), "saveVideoButton", saveVideo);
+            Btn("LastVideo", cameraPanel, null, () => videoPanel.SetActive(true));
+        }
         ar.rotateButton = Btn("Rotate", canvas, null, null, false);
         UnityEventTools.AddPersistentListener(ar.rotateButton.onClick, ar.rotateButton.gameObject.AddComponent<RotateButton>().OnClick);
         ar.loadingScreen = Obj("LoadingScreen", canvas, false);
