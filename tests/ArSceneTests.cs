@@ -11,7 +11,6 @@ public class ArSceneTests
     const string Bundle = "https://storage.googleapis.com/wow4d-static/wow4d_v3/AndroidAssets/pachycephalosaurus.wow4d";
     static readonly string Cache = Application.dataPath + "/StreamingAssets/Resources/";
 
-    static DefaultTrackableEventHandlerWear4D Card(string marker) => At("ARImageTrackers/ImageTarget_" + marker).GetComponent<DefaultTrackableEventHandlerWear4D>();
     static GameObject ModelOf(string marker) => Card(marker).threeDObject.transform.childCount > 0 ? Card(marker).threeDObject.transform.GetChild(0).gameObject : null;
     static int BundleRequests() => WebRoot.Requests.Count(r => r == Bundle);
 

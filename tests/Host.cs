@@ -67,6 +67,18 @@ public sealed class Host : IDisposable
         App.Wait(seconds);
     }
 
+    /// <summary>A fresh install taken to the AR scene with the card's model shown.</summary>
+    public static Host Ready(string marker)
+    {
+        var host = new Host();
+        host.ToCards();
+        ShowCard(marker);
+        return host;
+    }
+
+    public static Vuforia.DefaultTrackableEventHandlerWear4D Card(string marker) =>
+        At("ARImageTrackers/ImageTarget_" + marker).GetComponent<Vuforia.DefaultTrackableEventHandlerWear4D>();
+
     /// <summary>A file the web stand-in answers for a URL's host and path.</summary>
     public void Serve(string hostAndPath, string content) => Serve(hostAndPath, System.Text.Encoding.UTF8.GetBytes(content));
     public void Serve(string hostAndPath, byte[] content)

@@ -10,13 +10,7 @@ public class MediaTests
     const string Notice = "NotificationCanvas/Panel/Generic/";
     const string Camera = "Canvas/Menu/AR/Camera/";
 
-    static Host Ready()
-    {
-        var host = new Host();
-        host.ToCards();
-        ShowCard("Pachycephalosaurus");
-        return host;
-    }
+    static Host Ready() => Host.Ready("Pachycephalosaurus");
 
     static string[] Gallery(Host host, string pattern) =>
         Directory.Exists(NativeGallery.GalleryPath + "/Wow4D") ? Directory.GetFiles(NativeGallery.GalleryPath + "/Wow4D", pattern) : new string[0];

@@ -13,18 +13,9 @@ public class ModelUseTests
     const string Dino = "Pachycephalosaurus";
     const string Actions = "Canvas/Menu/AR/Action/ActionMenu/";
 
-    static DefaultTrackableEventHandlerWear4D Card(string marker) => At("ARImageTrackers/ImageTarget_" + marker).GetComponent<DefaultTrackableEventHandlerWear4D>();
     static Transform Character(string marker) => Card(marker).threeDObject.transform.GetChild(0).GetChild(0);
     static string State(Transform character) => character.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("idle") ? "idle" :
         character.GetComponent<Animator>().states.First(s => character.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(s.name)).name;
-
-    static Host Ready(string marker)
-    {
-        var host = new Host();
-        host.ToCards();
-        ShowCard(marker);
-        return host;
-    }
 
     [Fact]
     public void TappingTheModelShowsItsPicturesAndInfo()

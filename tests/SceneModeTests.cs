@@ -10,14 +10,6 @@ public class SceneModeTests
     const string Dino = "Pachycephalosaurus";
     static readonly string Cache = Application.dataPath + "/StreamingAssets/Resources/";
 
-    static Host Ready(string marker)
-    {
-        var host = new Host();
-        host.ToCards();
-        ShowCard(marker);
-        return host;
-    }
-
     static void Open(string button, string menu = "Menu")
     {
         App.Click("Canvas/" + menu + "/AR/Header/View");

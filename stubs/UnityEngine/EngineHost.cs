@@ -75,6 +75,8 @@ namespace UnityEngine
             UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.Reset();
             Fabric.Runtime.Fabric.Initialized = false;
             XR.XRSettings.enabled = false;
+            Application.systemLanguage = SystemLanguage.English;
+            Application.productName = "Player";
             Ticked = null;
         }
 
