@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Ui;
@@ -77,7 +78,9 @@ public static partial class Scenes
         var canvas = Obj("Canvas").transform;
 
         var splashScreen = Obj("Splash", canvas);
-        Img("Background", splashScreen.transform);
+        var clouds = Img("Clouds", Img("Background", splashScreen.transform).transform).gameObject.AddComponent<ParalaxController>();
+        Set(clouds, "stopPositionX", -600f);
+        Set(clouds, "spawnPositionX", 600f);
         var loaderBackground = Img("LoaderBackground", splashScreen.transform);
         var loaderBar = Img("LoaderBar", splashScreen.transform);
         var loaderText = Label("LoaderText", splashScreen.transform);
@@ -104,7 +107,12 @@ public static partial class Scenes
         }
         Set(instructions, "pages", pages);
         Btn("Next", instructions.transform, "tutorial_next", instructions.Next);
-        Btn("Skip", instructions.transform, "tutorial_skip", instructions.Skip);
+        var skip = Btn("Skip", instructions.transform, "tutorial_skip", instructions.Skip);
+        var skins = instructions.gameObject.AddComponent<Skin_InstructionUIManager>();
+        Set(skins, "_skinDatas", new[] { Skin("TCC", new Color(0.1f, 0.4f, 0.2f)), Skin("JW", new Color(0.5f, 0.1f, 0.1f)) });
+        Set(skins, "_bgImageCol", System.Array.ConvertAll(pages, p => p.AddComponent<Image>()));
+        Set(skins, "_imgIns", System.Array.ConvertAll(pages, p => Img("Picture", p.transform)));
+        Set(skins, "_tSkip", skip.GetComponentInChildren<Text>(true));
 
         var ipPanel = IPConsent(canvas);
 
@@ -128,6 +136,12 @@ public static partial class Scenes
         Set(countries, "_splashClass", s);
     }
 
+    static Skin_InstructionUIData Skin(string name, Color color) => new Skin_InstructionUIData
+    {
+        name = name, bGColor = color, fontSkin = new Font { name = name + "_font" },
+        sprtIns = new[] { 1, 2, 3 }.Select(i => new Sprite { name = name + "_instruction" + i }).ToArray(),
+    };
+
     static IPConsentPanel IPConsent(Transform canvas)
     {
         var ipPanel = Obj("IPConsentPanel", canvas, false).AddComponent<IPConsentPanel>();
@@ -148,6 +162,11 @@ public static partial class Scenes
         var panel = Obj(name, parent, false).AddComponent<LanguagePanelController>();
         var title = Label("Title", panel.transform, "Language");
         var wrapper = Obj("Buttons", panel.transform);
+        wrapper.AddComponent<GridLayoutGroup>();
+        var grid = wrapper.AddComponent<layoutcontrol2>();
+        (grid.cellsizeX, grid.cellsizeY, grid.spasingX, grid.spasingY) = (0.4f, 0.1f, 0.05f, 0.02f);
+        grid.parentObj = (RectTransform)panel.transform;
+        ((RectTransform)panel.transform).sizeDelta = new Vector2(900, 1400);
         var changes = panel.gameObject.AddComponent<ChangeTexts>();
         changes.panelParent = panel;
         var ok = Btn("OK", panel.transform, null, changes.changes);

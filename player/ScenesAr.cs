@@ -255,7 +255,7 @@ public static partial class Scenes
 
         var fav = Obj("Fav", arPanel.transform);
         menus.menuFav = fav;
-        string[] icons = { "Favorite", "Sound", "Share", "VRMode", "Instructions", "Tablet", "Website" };
+        string[] icons = { "Favorite", "Sound", "Share", "VRMode", "SampleCard", "Tablet", "Website" };
         foreach (var name in icons)
         {
             var icon = Obj(name, fav.transform, System.Array.IndexOf(icons, name) < 3, typeof(Image), typeof(Button));
@@ -267,6 +267,10 @@ public static partial class Scenes
         Label("Label", sound, "mute");
         UnityEventTools.AddPersistentListener(sound.GetComponent<Button>().onClick, () => menus.soundOnOff(sound.gameObject));
         UnityEventTools.AddPersistentListener(fav.transform.GetChild(3).GetComponent<Button>().onClick, menus.ClickMenuVRMode);
+        fav.transform.GetChild(4).gameObject.AddComponent<LinkSampleCard>().btnSampleCard = fav.transform.GetChild(4).GetComponent<Button>();
+        var website = fav.transform.GetChild(6).gameObject.AddComponent<OpenURL>();
+        website.URL = "https://www.studio.example/";
+        UnityEventTools.AddPersistentListener(fav.transform.GetChild(6).GetComponent<Button>().onClick, website.OnClick);
         Btn("Home", header.transform, null, () => favMenu.resetUI(fav, drivePanel, header, hint, arCamera));
 
         if (jw)

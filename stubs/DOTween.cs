@@ -14,6 +14,7 @@ namespace DG.Tweening
     public class Tween
     {
         internal float duration, elapsed;
+        internal UnityEngine.Object target;
         internal bool started, finished, playing = true;
         internal Action begin;
         internal Action<float> apply;
@@ -76,6 +77,7 @@ namespace DG.Tweening
         {
             foreach (var t in active.ToArray())
             {
+                if (!ReferenceEquals(t.target, null) && t.target == null) { active.Remove(t); continue; }
                 if (!t.playing || t.finished) continue;
                 t.Advance(dt);
                 if (t.finished) active.Remove(t);
@@ -105,9 +107,10 @@ namespace DG.Tweening
             Vector3 from = Vector3.zero;
             return DOTween.Add(new Tweener
             {
+                target = target,
                 duration = duration,
                 begin = () => from = get(),
-                apply = t => { if (target) set(Vector3.Lerp(from, end(from), t)); }
+                apply = t => set(Vector3.Lerp(from, end(from), t))
             });
         }
         public static Tweener DOScale(this Transform target, float endValue, float duration) =>

@@ -293,6 +293,16 @@ public class ModelUseTests
     }
 
     [Fact]
+    public void TheSampleCardAndWebsiteIconsOpenTheirPages()
+    {
+        using var host = Ready(Dino);
+        App.Click("Canvas/Menu/AR/Header/Menu");
+        App.Click("Canvas/Menu/AR/Fav/SampleCard");
+        App.Click("Canvas/Menu/AR/Fav/Website");
+        Assert.Equal(new[] { "https://www.studio.example/samples/wow4dplus.html", "https://www.studio.example/" }, Application.openedURLs);
+    }
+
+    [Fact]
     public void TheSoundButtonSilencesEverySourceAndTheListener()
     {
         using var host = Ready(Dino);

@@ -44,6 +44,25 @@ public class StartupTests
     }
 
     [Fact]
+    public void TheSplashCloudsDriftTheLanguageGridFitsItsPanelAndTheInstructionsWearTheJwSkin()
+    {
+        using var host = new Host();
+        var clouds = At("Canvas/Splash/Background/Clouds").transform;
+        App.Wait(5f);
+        Assert.InRange(clouds.position.x, -320f, -280f);
+        App.Wait(5.1f);
+        Assert.InRange(clouds.position.x, 550f, 600f);
+        App.Wait(0.1f);
+        Assert.Equal(new Vector2(360, 90), At("Canvas/LanguagePanel/Buttons").GetComponent<UnityEngine.UI.GridLayoutGroup>().cellSize);
+        App.Click("Canvas/LanguagePanel/OK");
+        App.Wait(0.1f);
+        App.Click("Canvas/CrashConsentPanel/Info/Accept");
+        Assert.Equal("JW_font", At("Canvas/InstructionPanel/Skip/Label").GetComponent<UnityEngine.UI.Text>().font.name);
+        Assert.Equal("JW_instruction2", At("Canvas/InstructionPanel/Page2/Picture").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.Equal(0.5f, At("Canvas/InstructionPanel/Page1").GetComponent<UnityEngine.UI.Image>().color.r);
+    }
+
+    [Fact]
     public void ChoosingALanguageSwitchesTheUiAndLeadsThroughConsentAndInstructionsToTheArScene()
     {
         using var host = new Host();
