@@ -74,7 +74,7 @@ public static partial class Scenes
 
         var settings = Obj("SettingsMenu", canvas, false);
         var languageItem = Btn("Language", settings.transform, "menu_language", null);
-        var popUps = Obj("PopUps", canvas, false);
+        var popUps = Obj("PopUps", canvas);
         var background = Img("Background", popUps.transform, false).gameObject;
         var languagePanel = LanguagePanel(popUps.transform, "LanguagePanel", true);
         var ok = languagePanel.transform.Find("OK").GetComponent<Button>();

@@ -69,7 +69,12 @@ namespace DG.Tweening
         {
             if (!hooked) { hooked = true; EngineHost.Ticked += () => Update(Time.deltaTime); }
             active.Add(tween);
-            if (tween.duration <= 0 && !(tween is Sequence)) { tween.Advance(0); active.Remove(tween); }
+            if (tween.duration <= 0 && !(tween is Sequence))
+            {
+                tween.started = true;
+                tween.begin?.Invoke();
+                tween.apply?.Invoke(1);
+            }
             return tween;
         }
 

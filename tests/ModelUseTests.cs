@@ -249,6 +249,9 @@ public class ModelUseTests
         App.Click("Canvas/SettingsMenu/Language");
         Assert.False(Shown("Canvas/SettingsMenu") || maindata.current.menu_1);
         Assert.True(Shown("Canvas/PopUps/LanguagePanel"));
+        App.Click("Canvas/Menu/AR/Header/Setting");
+        Assert.False(Shown("Canvas/PopUps/LanguagePanel"));
+        App.Click("Canvas/Menu/AR/Header/Setting");
 
         App.Click("Canvas/Menu/AR/Header/Hint");
         Assert.True(Shown("Canvas/Hint") && At("Canvas/Hint").GetComponent<Animator>().GetBool("hint"));
