@@ -183,9 +183,11 @@ namespace UnityEngine
                     if (g.activeInHierarchy && !c.destroyed) Wake(c);
         }
 
-        internal static void Deactivating(GameObject go, bool moved = false)
+        /// <summary>OnDisable for the object and its active children; works after a move under an
+        /// inactive parent too, since it follows activeSelf.</summary>
+        internal static void Deactivating(GameObject go)
         {
-            foreach (var g in Tree(go).Where(g => g == go || g.activeSelf).ToList())
+            foreach (var g in Tree(go).ToList())
                 foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
                 {
                     Coroutines.Stop(mb, c => true);

@@ -43,7 +43,7 @@ namespace UnityEngine
             }
             bool isActive = gameObject.activeInHierarchy;
             if (EngineHost.Building) return;
-            if (wasActive && !isActive) EngineHost.Deactivating(gameObject, true);
+            if (wasActive && !isActive) EngineHost.Deactivating(gameObject);
             else if (!wasActive && isActive) EngineHost.Activated(gameObject);
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
