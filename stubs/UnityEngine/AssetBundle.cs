@@ -111,8 +111,16 @@ namespace UnityEngine
             return t.gameObject.GetComponent(type);
         }
 
-        static Type FindType(string name) => AppDomain.CurrentDomain.GetAssemblies()
-            .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException) { return new Type[0]; } })
-            .FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == name || t.Name == name));
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+        /// <summary>Scans the loaded assemblies once per type name, not once per component.</summary>
+        static Type FindType(string name)
+        {
+            if (!types.TryGetValue(name, out var type))
+                types[name] = type = AppDomain.CurrentDomain.GetAssemblies()
+                    .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException) { return new Type[0]; } })
+                    .FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == name || t.Name == name));
+            return type;
+        }
     }
 }
