@@ -181,6 +181,9 @@ public class ARSceneController : MonoBehaviour {
 		yield return new WaitForSeconds (0.1f);
 
 		if (trackedObjects.Contains (tracker)) {
+			maindata.vrmodeobj = tracker.gameObject;
+			maindata.vrmchild = tracker.parentModel;
+			maindata.Category = tracker.Category;
 			// Reselecting the current card skips the category, music and UI refresh and only
 			// repositions the cursor.
 			if (!tracker.Equals (selectedObject)) {
@@ -535,6 +538,7 @@ public class ARSceneController : MonoBehaviour {
 		}
 		// Stored after the coroutine starts; the coroutine itself does not read this field.
 		this.isVRMode = isVRMode;
+		maindata.current.ArVrViewBool = !isVRMode;
 	}
 
 	/// <summary>
@@ -899,7 +903,7 @@ public class ARSceneController : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Rating prompt schedule: with count 0 it fires only when exactly 7 whole days have passed
+	/// Rating prompt schedule: with count 0 it fires once 7 or more whole days have passed
 	/// since lastDate; with count 1 or 2 it fires after 120 days or more; from count 3 on it never
 	/// fires. Once isRating is stored by GoToPlayStore no prompt is shown again.
 	/// </summary>
@@ -909,7 +913,7 @@ public class ARSceneController : MonoBehaviour {
 			DateTime currentDate = DateTime.Now;
             DateTime lastDate = DateTime.ParseExact(PlayerPrefs.GetString("lastDate"), "dd/MM/yyyy", null);
 			if (count == 0) {
-				if (CheckDate (lastDate, currentDate) == 7) {
+				if (CheckDate (lastDate, currentDate) >= 7) {
 					ShowRateUsUI ();
 					// The counter and date are saved only when the prompt is shown, so the next
 					// interval is measured from this showing.

@@ -205,7 +205,7 @@ public class CameraFeature : MonoBehaviour
     }
 
     /// <summary>
-    /// Finds the bundle file whose name contains the product name; if several match, the last one
+    /// Finds the AR bundle file (product name, then "$"), not the VR one; if several match, the last one
     /// listed wins, and if none match tmpnameFile stays null.
     /// </summary>
     IEnumerator GetPath()
@@ -218,7 +218,7 @@ public class CameraFeature : MonoBehaviour
         FileInfo[] info = dir.GetFiles("*.wow4d");
         foreach (FileInfo fn in info)
         {
-            if (fn.Name.Contains(names))
+            if (fn.Name.Contains(names + "$"))
             {
                 tmpnameFile = fn.Name;
             }

@@ -187,11 +187,11 @@ public class Holomode : MonoBehaviour {
         yield return new WaitForSeconds(0.15f);
 
         System.IO.DirectoryInfo dir = new System.IO.DirectoryInfo(AssethPath);
-        // The first .wow4d file whose name contains the product name is used. If none matches,
-        // tmpnameFile stays null and the URL points at the folder alone.
+        // The first AR bundle (product name, then "$" and the generation) is used, never the VR
+        // one. If none matches, tmpnameFile stays null and the URL points at the folder alone.
         System.IO.FileInfo[] info = dir.GetFiles("*.wow4d");
         foreach (System.IO.FileInfo f in info) {
-            if (f.Name.Contains(names)) {
+            if (f.Name.Contains(names + "$")) {
                 
                 tmpnameFile = f.Name;
                 break;

@@ -268,13 +268,12 @@ public class Language : MonoBehaviour
     {
         string productKey = GetProductKey(productName, category);
         string path = offline.offlinethumbTexPath + productKey + AppFileName.TxtExtension;
+        // Cleared before the file check, so a missing file leaves no previous product's text.
+        tempInfoRecord.Clear();
         if (!System.IO.File.Exists(path))
         {
             return false;
         }
-
-        // Cleared only after the file check, so a missing file keeps the previous product's text.
-        tempInfoRecord.Clear();
 
         string textTemplate = System.IO.File.ReadAllText(path);
         jsonInfo = JsonUtility.FromJson<NodeJSONInfo>(textTemplate);

@@ -161,6 +161,18 @@ public class ArSceneTests
     }
 
     [Fact]
+    public void TheFirstRatingPromptComesAWeekOrMoreAfterTheFirstLaunch()
+    {
+        using var host = new Host();
+        host.ToCards();
+        PlayerPrefs.SetString("lastDate", System.DateTime.Now.AddDays(-30).ToString("dd/MM/yyyy"));
+        host.Relaunch();
+        Loaded();
+        Assert.True(Shown("NotificationCanvas/Panel/Generic/ImageRating"));
+        Assert.Equal(1, PlayerPrefs.GetInt("counting"));
+    }
+
+    [Fact]
     public void WithTwoCardsTheCursorMarksTheSelectedOneAndLosingCardsMovesTheSelection()
     {
         using var host = new Host();

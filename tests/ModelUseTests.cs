@@ -27,6 +27,12 @@ public class ModelUseTests
         Assert.Equal("A " + Dino + " to explore in 3D.", TextOf("infoObjectPanel/Panel/Description"));
         App.Click("infoObjectPanel/Panel/Close");
         Assert.False(Shown("infoObjectPanel/Panel"));
+
+        App.Marker(Dino, false);
+        System.IO.File.Delete(System.IO.Path.Combine(host.Settings.WebRoot, "storage.example/app_files/Products/animal/TCCINFO_english_uk_Rabbit.txt"));
+        ShowCard("Rabbit");
+        App.Tap("ARImageTrackers/ImageTarget_Rabbit/Model/3d_Rabbit/Character");
+        Assert.Equal("NO INFORMATION", TextOf("infoObjectPanel/Panel/Description"));
     }
 
     [Fact]
@@ -124,6 +130,13 @@ public class ModelUseTests
         Assert.True(character.GetComponent<Rottttt>().enabled);
         Assert.False(character.GetComponent<ThirdPersonCharacter>().enabled);
         Assert.False(Card(Dino).GetComponent<ImageTargetBehaviour>().ImageTarget.extendedTracking);
+
+        ShowCard("Rabbit");
+        App.Marker("Rabbit", false);
+        App.Wait(0.3f);
+        App.Click("Canvas/Menu/AR/Header/Action");
+        App.Click(Actions + "Drive");
+        Assert.True(character.GetComponent<ThirdPersonUserControl>().enabled);
     }
 
     [Fact]

@@ -115,6 +115,27 @@ public class SceneModeTests
     }
 
     [Fact]
+    public void HoloAndLockModeTakeTheArModelAfterVrModeCachedTheVrOne()
+    {
+        using var host = Ready(Dino);
+        Open("VRMode");
+        Loaded(); App.Wait(3f);
+        App.Key(KeyCode.Escape);
+        Loaded();
+        ShowCard(Dino);
+        Open("Holo");
+        Loaded(); App.Wait(0.5f);
+        Assert.Equal(Dino, At("VR/Pyramid/Slot1").transform.GetChild(0).name);
+        App.Key(KeyCode.Escape);
+        Loaded();
+        ShowCard(Dino);
+        Open("Lock");
+        Loaded(); App.Wait(0.5f);
+        Assert.True(Shown("VR/" + Dino + "/Character"));
+        Assert.False(Shown("Canvas/LoadingScreen"));
+    }
+
+    [Fact]
     public void HoloModeScalesBySpaceAndReturnsByTheJwButton()
     {
         using var host = Ready("Mars");
