@@ -255,13 +255,14 @@ public static partial class Scenes
 
         var fav = Obj("Fav", arPanel.transform);
         menus.menuFav = fav;
-        string[] icons = { "Favorite", "Sound", "Share", "VRMode", "SampleCard", "Tablet", "Website" };
+        // Children 0-2 are hidden for good once the icon menu collapses, so the sound button comes after 3-6.
+        string[] icons = { "Favorite", "Replay", "Share", "VRMode", "SampleCard", "Tablet", "Website", "Sound" };
         foreach (var name in icons)
         {
             var icon = Obj(name, fav.transform, System.Array.IndexOf(icons, name) < 3, typeof(Image), typeof(Button));
             if (name == "Favorite") Img("Icon", icon.transform);
         }
-        var sound = fav.transform.GetChild(1);
+        var sound = fav.transform.GetChild(7);
         Obj("On", sound);
         Obj("Off", sound, false);
         Label("Label", sound, "mute");

@@ -233,9 +233,9 @@ public class CameraFeature : MonoBehaviour
     public void SoundOnOff()
     {
         AudioSource[] allAudios = FindObjectsOfType<AudioSource>();
-        // A stored value of "unmute" turns every audio source off; any other value, or no value at
+        // A stored value of "mute" turns every audio source off; any other value, or no value at
         // all, turns them on.
-        if (PlayerPrefs.GetString("mute").Equals("unmute"))
+        if (PlayerPrefs.GetString("mute").Equals("mute"))
         {
             for (int i = 0; i < allAudios.Length; i++)
             {

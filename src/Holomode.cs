@@ -208,7 +208,7 @@ public class Holomode : MonoBehaviour {
 
     public void SoundOnOff() {
         AudioSource[] audio = FindObjectsOfType<AudioSource>();
-        if (PlayerPrefs.GetString("mute").Equals("unmute")) {
+        if (PlayerPrefs.GetString("mute").Equals("mute")) {
             for (int i = 0; i < audio.Length; i++) {
                 audio[i].enabled = false;
             }

@@ -148,6 +148,7 @@ public class SoundManager : MonoBehaviour {
     public void TurnListener(bool isOn)
     {
         isMute = !isOn;
+        if (audioListener != null) { audioListener.enabled = isOn; }
         if (isMute)
         {
             // The "audio" key stores "true" when muted, not when sound is on.

@@ -17,8 +17,7 @@ public class allmenu : MonoBehaviour
     public GameObject menuheader;
 
     /// <summary>
-    /// Starts false on every load. The mute key in PlayerPrefs is written by this class but never
-    /// read back here.
+    /// Read back from the mute key in PlayerPrefs when the scene starts.
     /// </summary>
     private bool _mute;    
 
@@ -27,6 +26,7 @@ public class allmenu : MonoBehaviour
 
     void Start()
     {
+        _mute = PlayerPrefs.GetString("mute").Equals("mute");
     }
 
     /// <summary>
@@ -286,6 +286,7 @@ public class allmenu : MonoBehaviour
 
                 PlayerPrefs.SetString("mute", "unmute");
             }
+            SoundManager.Instance.TurnListener(!_mute);
     }
 
     /// <summary>

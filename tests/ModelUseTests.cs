@@ -319,10 +319,11 @@ public class ModelUseTests
     }
 
     [Fact]
-    public void TheSoundButtonSilencesEverySourceAndTheListener()
+    public void TheSoundButtonSilencesEverySourceAndTheListenerAndTheNextLaunchStaysMuted()
     {
         using var host = Ready(Dino);
         var sound = "Canvas/Menu/AR/Fav/Sound";
+        App.Click("Canvas/Menu/AR/Header/Menu");
         App.Click(sound);
         Assert.All(Object.FindObjectsOfType<AudioSource>(), a => Assert.False(a.enabled));
         Assert.False(At("MainData").GetComponent<AudioListener>().enabled);
@@ -330,10 +331,30 @@ public class ModelUseTests
         Assert.True(Shown("Canvas/Menu/AR/Fav/Unmute/Off"));
         Assert.Equal("unmute", TextOf("Canvas/Menu/AR/Fav/Unmute/Label"));
         Assert.Equal("mute", PlayerPrefs.GetString("mute"));
+        App.Click("Canvas/Menu/AR/Header/Menu");
+        App.Click("Canvas/Menu/AR/Header/Menu");
         App.Click("Canvas/Menu/AR/Fav/Unmute");
         Assert.All(Object.FindObjectsOfType<AudioSource>(), a => Assert.True(a.enabled));
         Assert.True(At("MainData").GetComponent<AudioListener>().enabled);
-        Assert.Equal("Mute", At("Canvas/Menu/AR/Fav").transform.GetChild(1).name);
+        Assert.Equal("unmute", PlayerPrefs.GetString("mute"));
+
+        App.Click("Canvas/Menu/AR/Fav/Mute");
+        host.Relaunch();
+        Loaded();
+        ShowCard(Dino);
+        Assert.False(At("SoundManager").GetComponent<AudioListener>().enabled);
+        Assert.All(Card(Dino).threeDObject.GetComponentsInChildren<AudioSource>(true), a => Assert.False(a.enabled));
+        App.Click("Canvas/Menu/AR/Header/View");
+        App.Click("Canvas/Menu/AR/Action/ViewMenu/Holo");
+        Loaded(); App.Wait(0.5f);
+        Assert.False(At("SoundManager").GetComponent<AudioSource>().enabled);
+        Assert.Equal(0f, At("VR/Pyramid/Slot1").GetComponentInChildren<AudioSource>().volume);
+        App.Key(KeyCode.Escape);
+        Loaded();
+        ShowCard(Dino);
+        App.Click("Canvas/Menu/AR/Header/Menu");
+        App.Click(sound);
+        Assert.True(At("SoundManager").GetComponent<AudioListener>().enabled);
         Assert.Equal("unmute", PlayerPrefs.GetString("mute"));
     }
 
@@ -358,7 +379,7 @@ public class ModelUseTests
     }
 
     [Fact]
-    public void SpaceMusicFadesInOutAndResumesAndMuteIsRemembered()
+    public void SpaceMusicFadesInOutAndResumes()
     {
         using var host = new Host();
         var sound = SoundManager.Instance;
@@ -383,13 +404,5 @@ public class ModelUseTests
         Assert.Equal(0f, a.volume);
         sound.SearchSceneAudioSources(holder);
         Assert.Equal(1f, a.volume);
-
-        sound.TurnListener(false);
-        Assert.Equal("true", PlayerPrefs.GetString("audio"));
-        host.Relaunch();
-        Assert.True(SoundManager.Instance.IsMute());
-        var later = new GameObject("Sources").AddComponent<AudioSource>();
-        SoundManager.Instance.SearchSceneAudioSources(later.gameObject);
-        Assert.Equal(0f, later.volume);
     }
 }
