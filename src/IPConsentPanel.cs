@@ -6,27 +6,12 @@ using UnityEngine;
 public class IPConsentPanel : MonoBehaviour
 {
     [SerializeField] private GameObject infoPanel;
-    public delegate void Callback();
-
-    private Callback finishCallback;
-
-    public void Show(Callback finishCallback)
-    {
-        gameObject.SetActive(true);
-        infoPanel.SetActive(true);
-        this.finishCallback = finishCallback;
-    }
 
     public void OnAccept()
     {
         if (!PlayerPrefs.HasKey("isIPAllowed"))
         {
             PlayerPrefs.SetInt("isIPAllowed", 1);
-        }
-
-        if (finishCallback != null)
-        {
-            finishCallback();
         }
         Hide();
     }
@@ -36,11 +21,6 @@ public class IPConsentPanel : MonoBehaviour
         if (PlayerPrefs.HasKey("isIPAllowed"))
         {
             PlayerPrefs.DeleteKey("isIPAllowed");
-        }
-
-        if (finishCallback != null)
-        {
-            finishCallback();
         }
         Hide();
     }

@@ -4,6 +4,5 @@
 [System.Serializable]
 public class NodeJSONInfo
 {
-    public string update;
     public NodeJSONText[] desc;
 }

@@ -9,7 +9,7 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
     public delegate void TweenCallback();
-    public enum Ease { Unset, Linear, InOutQuad, OutQuad }
+    public enum Ease { Linear }
 
     public class Tween
     {

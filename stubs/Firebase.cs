@@ -40,7 +40,7 @@ namespace Firebase.RemoteConfig
                 return Task.FromException(new Exception("Remote config fetch failed: no connection"));
             var values = JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(ConfigFile));
             fetched = new Dictionary<string, string>();
-            foreach (var pair in values) fetched[pair.Key] = Convert.ToString(pair.Value, CultureInfo.InvariantCulture)?.ToLowerInvariant() == "true" ? "true" : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
+            foreach (var pair in values) fetched[pair.Key] = Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
             return Task.CompletedTask;
         }
 

@@ -59,11 +59,9 @@ public static class NativeGallery
 /// few frames after it is stopped.</summary>
 public static class ScreenRecorder
 {
-    public static bool IsRecording { get; private set; }
-    public static void StartRecording() => IsRecording = true;
+    public static void StartRecording() { }
     public static void StopRecording(Action<string> onSaved)
     {
-        IsRecording = false;
         var path = Path.Combine(Application.persistentDataPath, "Recordings", "recording" + EngineHost.FrameCount + ".mp4");
         int due = EngineHost.FrameCount + 10;
         Action check = null;

@@ -19,9 +19,7 @@ namespace UnityStandardAssets.Characters.ThirdPerson
     public class ThirdPersonCharacter : MonoBehaviour
     {
         public bool isRotated;
-        public bool moving { get; private set; }
-        public void Move(Vector3 move) => moving = move.magnitude > 0;
-        public void StopMove() => moving = false;
+        public void StopMove() { }
     }
 
     /// <summary>Reads the cross-platform axes and moves the character along them.</summary>
@@ -31,7 +29,6 @@ namespace UnityStandardAssets.Characters.ThirdPerson
         void Update()
         {
             var move = new Vector3(CrossPlatformInput.CrossPlatformInputManager.GetAxis("Horizontal"), 0, CrossPlatformInput.CrossPlatformInputManager.GetAxis("Vertical"));
-            GetComponent<ThirdPersonCharacter>()?.Move(move);
             transform.Translate(move * speed * Time.deltaTime);
         }
     }

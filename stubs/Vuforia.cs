@@ -62,12 +62,9 @@ namespace Vuforia
     {
         public enum WorldCenterMode { SPECIFIC_TARGET, FIRST_TARGET, CAMERA, DEVICE }
         public static VuforiaARController Instance { get; private set; } = new VuforiaARController();
-        public WorldCenterMode WorldCenterModeSetting { get; private set; } = WorldCenterMode.CAMERA;
-        public TrackableBehaviour WorldCenter { get; private set; }
         /// <summary>The device's AR camera is up; initialized callbacks run at once.</summary>
-        public bool HasStarted => true;
-        public void SetWorldCenterMode(WorldCenterMode mode) => WorldCenterModeSetting = mode;
-        public void SetWorldCenter(TrackableBehaviour trackable) => WorldCenter = trackable;
+        public void SetWorldCenterMode(WorldCenterMode mode) { }
+        public void SetWorldCenter(TrackableBehaviour trackable) { }
         public void RegisterVuforiaInitializedCallback(Action callback) => callback();
         public void UnregisterVuforiaInitializedCallback(Action callback) { }
         public static void Reset() => Instance = new VuforiaARController();
@@ -88,29 +85,26 @@ namespace Vuforia
         void SetContainsMagnet(bool containsMagnet);
     }
 
-    /// <summary>Records the viewer geometry it is given.</summary>
+    /// <summary>Records the lens distances and distortion it is given.</summary>
     public class CustomViewerParameters : ICustomViewerParameters
     {
-        public float Version; public string Name, Manufacturer;
-        public ViewerButtonType ButtonType; public ViewerTrayAlignment TrayAlignment;
-        public float ScreenToLensDistance, InterLensDistance, LensCentreToTrayDistance;
+        public float ScreenToLensDistance, InterLensDistance;
         public List<float> DistortionCoefficients = new List<float>();
-        public Vector4 FieldOfView; public bool ContainsMagnet;
-        public void SetButtonType(ViewerButtonType type) => ButtonType = type;
+        public void SetButtonType(ViewerButtonType type) { }
         public void SetScreenToLensDistance(float distance) => ScreenToLensDistance = distance;
         public void SetInterLensDistance(float distance) => InterLensDistance = distance;
-        public void SetTrayAlignment(ViewerTrayAlignment alignment) => TrayAlignment = alignment;
-        public void SetLensCentreToTrayDistance(float distance) => LensCentreToTrayDistance = distance;
+        public void SetTrayAlignment(ViewerTrayAlignment alignment) { }
+        public void SetLensCentreToTrayDistance(float distance) { }
         public void AddDistortionCoefficient(float coefficient) => DistortionCoefficients.Add(coefficient);
-        public void SetFieldOfView(Vector4 fov) => FieldOfView = fov;
-        public void SetContainsMagnet(bool containsMagnet) => ContainsMagnet = containsMagnet;
+        public void SetFieldOfView(Vector4 fov) { }
+        public void SetContainsMagnet(bool containsMagnet) { }
     }
 
     public class Device
     {
         public static Device Instance { get; } = new Device();
         public ICustomViewerParameters CreateCustomViewerParameters(float version, string name, string manufacturer) =>
-            new CustomViewerParameters { Version = version, Name = name, Manufacturer = manufacturer };
+            new CustomViewerParameters();
     }
 
     public class MixedRealityController
@@ -130,13 +124,12 @@ namespace Vuforia
         public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO, FOCUS_MODE_INFINITY, FOCUS_MODE_MACRO }
         public static CameraDevice Instance { get; private set; } = new CameraDevice();
         CameraDirection direction = CameraDirection.CAMERA_BACK;
-        public bool IsRunning { get; private set; } = true;
         public FocusMode Focus { get; private set; }
         public CameraDirection GetCameraDirection() => direction;
-        public bool Stop() { IsRunning = false; return true; }
+        public bool Stop() => true;
         public bool Deinit() => true;
         public bool Init(CameraDirection cameraDirection) { direction = cameraDirection; return true; }
-        public bool Start() => IsRunning = true;
+        public bool Start() => true;
         public bool SetFocusMode(FocusMode mode) { Focus = mode; return true; }
         public static void Reset() => Instance = new CameraDevice();
     }

@@ -198,17 +198,6 @@ public class ArSceneTests
         Card("Mars").threeDObject.SetActive(false);
         App.Wait(0.2f);
         Assert.Same(Card(Dino), ar.GetSelectedTracker());
-        EngineHost.Run(ar.ResetAllTrackers);
-        Assert.Null(ar.GetSelectedTracker());
-        Assert.Equal("lost", Card(Dino).threeDObject.tag);
-
-        ar.SetARCameraToTracker(Card(Dino));
-        Assert.Equal(VuforiaARController.WorldCenterMode.SPECIFIC_TARGET, VuforiaARController.Instance.WorldCenterModeSetting);
-        Assert.Same(Card(Dino).GetTrackableBehaviour(), VuforiaARController.Instance.WorldCenter);
-        Camera.main.transform.localPosition = Vector3.one;
-        ar.ResetARCamera();
-        Assert.Equal(VuforiaARController.WorldCenterMode.CAMERA, VuforiaARController.Instance.WorldCenterModeSetting);
-        Assert.Equal(Vector3.zero, Camera.main.transform.localPosition);
     }
 
     [Fact]

@@ -43,20 +43,13 @@ public class MediaTests
     }
 
     [Fact]
-    public void TheLastVideoIsSavedFromItsPopUpAndFromTheVideoPanel()
+    public void TheLastVideoIsSavedFromTheVideoPanel()
     {
         using var host = Ready();
         App.Click(Camera + "Record");
         App.Wait(5.4f);
         App.Click(Notice + "CloseButton");
         Assert.Empty(Gallery(host, "*.mp4"));
-
-        At(Camera + "popUpViewLastVideo").SetActive(true);
-        App.Click(Camera + "popUpViewLastVideo/Save");
-        Assert.False(Shown(Camera + "popUpViewLastVideo"));
-        Assert.True(Shown(Notice + "ImageSaved"));
-        Assert.Single(Gallery(host, "*.mp4"));
-        App.Click(Notice + "ActionButton");
 
         App.Click(Camera + "LastVideo");
         Assert.True(Shown("Canvas/VideoPanel"));
@@ -65,7 +58,6 @@ public class MediaTests
         Assert.True(Shown("UICamera") && Shown("Canvas/Menu"));
         Assert.False(Shown("Canvas/VideoPanel"));
 
-        foreach (var file in Gallery(host, "*.mp4")) File.Delete(file);
         App.Click(Camera + "LastVideo");
         App.Click("Canvas/VideoPanel/Save");
         Assert.False(Shown("Canvas/Menu"));

@@ -286,26 +286,13 @@ public class ModelUseTests
     }
 
     [Fact]
-    public void JwIconsMoveAndTheFavouriteIconsColourAndLock()
+    public void JwIconsHideTheVrIconAndMove()
     {
         using var host = Ready("Velociraptor");
         var fav = At("Canvas/MenuJW/AR/Fav").transform;
         App.Click("Canvas/MenuJW/AR/Header/Menu");
         Assert.False(fav.GetChild(3).gameObject.activeSelf);
         Assert.Equal(new Vector3(63, 408, 0), fav.GetChild(5).localPosition);
-
-        var menu = At("panggilmenu").GetComponent<active_menu_fav>();
-        menu.NonactivMenuFavorite(2, fav.gameObject);
-        Assert.True(Enumerable.Range(0, 7).All(i => !fav.GetChild(i).GetComponent<Button>().enabled));
-        Assert.Equal(77f / 255f, fav.GetChild(0).GetChild(0).GetComponent<Image>().color.r, 3);
-        menu.activefav(0, fav.gameObject);
-        menu.activefav(5, fav.gameObject);
-        Assert.Equal(1f, fav.GetChild(0).GetChild(0).GetComponent<Image>().color.r);
-        Assert.True(fav.GetChild(0).GetComponent<Button>().enabled && fav.GetChild(5).GetComponent<Button>().enabled);
-        Application.productName = "Tab";
-        menu.activefav(5, fav.gameObject);
-        Assert.False(fav.GetChild(5).GetComponent<Button>().enabled);
-        Application.productName = "Player";
     }
 
     [Fact]

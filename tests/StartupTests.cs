@@ -17,6 +17,7 @@ public class StartupTests
         Assert.Equal("english_uk", PlayerPrefs.GetString("currentLanguage"));
         Assert.Equal(1, PlayerPrefs.GetInt("isFirstTime"));
         Assert.True(PlayerPrefs.HasKey("lastDate"));
+        Assert.Equal("eropa", PlayerPrefs.GetString("benua"));
         Assert.Equal("v 1.4", TextOf("Canvas/Splash/Version"));
         Assert.False(WOWAppData.Instance.isTablet);
         Assert.Equal("Skip", Language.Instance.GetTranslation(Language.TextType.UI, "tutorial_skip"));

@@ -29,7 +29,6 @@ namespace UnityEngine
         }
         public void Play() { playing = true; playStart = Time.time; }
         public void Stop() { playing = false; offset = 0; }
-        public void Pause() { offset = time; playing = false; }
     }
 
     public class AudioListener : Behaviour { }
@@ -70,7 +69,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera") && c.enabled);
 
         /// <summary>The camera sees a 2 by 2 unit square around its position.</summary>
@@ -96,7 +94,7 @@ namespace UnityEngine
         public int width { get; private set; }
         public int height { get; private set; }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        /// <summary>Art is blank here: the bytes are kept, the size stays as given.</summary>
+        /// <summary>Art is blank here: the bytes are not kept, the size stays as given.</summary>
         public bool LoadImage(byte[] data) => data != null && data.Length > 0;
     }
 
@@ -139,7 +137,6 @@ namespace UnityEngine
     {
         internal string layer, state;
         public float length { get; internal set; }
-        public float normalizedTime { get; internal set; }
         public bool IsName(string n) => n == state || n == layer + "." + state;
         public int fullPathHash => Animator.StringToHash(layer + "." + state);
         public int nameHash => fullPathHash;
@@ -189,7 +186,6 @@ namespace UnityEngine
         public void SetBool(string n, bool value) => values[n] = value;
         public bool GetBool(string n) => Value(n) is bool b && b;
         public void SetFloat(string n, float value) => values[n] = value;
-        public float GetFloat(string n) => Value(n) is float f ? f : 0f;
         public void SetTrigger(string n)
         {
             if (State(n) != null) Play(n);
@@ -207,7 +203,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             float len = State(Current)?.length ?? 1f;
-            return new AnimatorStateInfo { layer = layerName, state = Current, length = len, normalizedTime = timeInState / len };
+            return new AnimatorStateInfo { layer = layerName, state = Current, length = len };
         }
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
             new[] { new AnimatorClipInfo { length = State(Current)?.length ?? 1f } };

@@ -273,7 +273,6 @@ namespace UnityEngine
         float progressValue;
         public bool isDone { get => done || (poll?.Invoke() ?? false); internal set => done = value; }
         public float progress { get => progressPoll?.Invoke() ?? progressValue; internal set => progressValue = value; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction

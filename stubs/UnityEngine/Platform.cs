@@ -91,7 +91,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
         static Store store;
@@ -123,16 +122,14 @@ namespace UnityEngine
             Save();
         }
         public static void SetInt(string key, int value) => Set(Data.ints, key, value);
-        public static void SetFloat(string key, float value) => Set(Data.floats, key, value);
         public static void SetString(string key, string value) => Set(Data.strings, key, value);
         public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Data.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
+        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key);
         public static void DeleteKey(string key) => DeleteKey(key, true);
         static void DeleteKey(string key, bool save)
         {
-            Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key);
+            Data.ints.Remove(key); Data.strings.Remove(key);
             if (save) Save();
         }
         public static void DeleteAll()
@@ -196,7 +193,6 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) throw new ArgumentException("JSON parse error: The document is empty.");
             return Fill(JsonConvert.DeserializeObject(json, type, settings), type);
         }
-        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj, settings);
 
         /// <summary>The engine never leaves a serialized string or array null: missing ones read as empty.</summary>
         static object Fill(object value, Type type)

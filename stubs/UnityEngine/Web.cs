@@ -123,8 +123,6 @@ namespace UnityEngine.Networking
 
     public sealed class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequest request;
-        public UnityWebRequest webRequest => request;
     }
 
     public class UnityWebRequest : IDisposable
@@ -143,7 +141,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var op = new UnityWebRequestAsyncOperation { request = this };
+            var op = new UnityWebRequestAsyncOperation();
             transfer = new Transfer(url);
             transfer.completed = t =>
             {
@@ -157,8 +155,6 @@ namespace UnityEngine.Networking
 
         public bool isDone => transfer != null && transfer.isDone;
         public float downloadProgress => transfer?.progress ?? 0f;
-        public ulong downloadedBytes => transfer?.bytesDownloaded ?? 0;
-        public long responseCode => transfer?.code ?? 0;
         public bool isNetworkError => isDone && transfer.error != null && transfer.code == 0;
         public bool isHttpError => isDone && transfer.code >= 400;
         public string error => isDone ? (transfer.code == 404 ? "HTTP/1.1 404 Not Found" : transfer.error) : null;
