@@ -86,16 +86,17 @@ public static partial class Scenes
         favMenu.finderMarker = finder;
         foreach (bool jw in new[] { false, true })
             Menu(canvas, ar, jw, hint, settings, languageItem, languagePanel.gameObject, favMenu, arCamera);
-        var videoPanel = Obj("VideoPanel", canvas, false);
-        var saveVideo = videoPanel.AddComponent<SaveVideoButton>();
-        Set(saveVideo, "UIPanel", ar.menuPanel);
-        Set(saveVideo, "UICamera", uiCamera);
-        Set(saveVideo, "parentPanel", videoPanel);
-        Label("Text", videoPanel.transform, key: "vid_savevideo");
-        Btn("Save", videoPanel.transform, "ip_yes", saveVideo.OnClick);
-        Btn("Cancel", videoPanel.transform, "loading_language_cancel", saveVideo.OnCancelClick);
+        // One last-video panel per theme, each bringing back its own menu.
         foreach (var theme in new[] { "Menu", "MenuJW" })
         {
+            var videoPanel = Obj(theme == "Menu" ? "VideoPanel" : "VideoPanelJW", canvas, false);
+            var saveVideo = videoPanel.AddComponent<SaveVideoButton>();
+            Set(saveVideo, "UIPanel", theme == "Menu" ? ar.menuPanel : ar.menuJWPanel);
+            Set(saveVideo, "UICamera", uiCamera);
+            Set(saveVideo, "parentPanel", videoPanel);
+            Label("Text", videoPanel.transform, key: "vid_savevideo");
+            Btn("Save", videoPanel.transform, "ip_yes", saveVideo.OnClick);
+            Btn("Cancel", videoPanel.transform, "loading_language_cancel", saveVideo.OnCancelClick);
             var cameraPanel = canvas.Find(theme + "/AR/Camera");
             Set(cameraPanel.GetComponentInChildren<recvideo>(true), "saveVideoButton", saveVideo);
             Btn("LastVideo", cameraPanel, null, () => videoPanel.SetActive(true));

@@ -66,6 +66,17 @@ public class MediaTests
         App.Click(Notice + "ActionButton");
         Assert.True(Shown("Canvas/Menu") && Shown("UICamera"));
         Assert.False(Shown("Canvas/VideoPanel") || Shown("NotificationCanvas/Panel"));
+
+        App.Marker("Pachycephalosaurus", false);
+        ShowCard("Special_jw_Mosasaurus");
+        App.Click("Canvas/MenuJW/AR/Camera/Record");
+        App.Wait(5.4f);
+        App.Click("NotificationCanvas/Panel/JW/CloseButton");
+        App.Click("Canvas/MenuJW/AR/Camera/LastVideo");
+        App.Click("Canvas/VideoPanelJW/Save");
+        App.Click("NotificationCanvas/Panel/JW/ActionButton");
+        Assert.True(Shown("Canvas/MenuJW/AR"));
+        Assert.False(Shown("Canvas/Menu") || Shown("Canvas/VideoPanelJW"));
     }
 
     [Fact]
