@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using Vuforia;
 using Xunit;
 using static Host;
 
