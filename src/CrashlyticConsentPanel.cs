@@ -31,8 +31,8 @@ public class CrashlyticConsentPanel : MonoBehaviour {
 	}
 
 	public void OnDecline() {
-		if (PlayerPrefs.HasKey("isIPAllowed")) {
-			PlayerPrefs.DeleteKey("isIPAllowed");
+		if (PlayerPrefs.HasKey("isCrashlyticAllowed")) {
+			PlayerPrefs.DeleteKey("isCrashlyticAllowed");
 		}
 
 		if (finishCallback != null) {

@@ -67,20 +67,23 @@ public class DownloadLanguageList : MonoBehaviour
 
 
 	/// <summary>
-	/// Uses Android Java calls for the toast, so it works only on an Android player. It still
+	/// The toast uses Android Java calls, so it is shown only on an Android player. Every player
 	/// continues to the AR scene.
 	/// </summary>
 	private void OfflineMode()
 	{
 		CancelInvoke("OfflineMode");
-		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 
-		AndroidJavaObject context = jo.Call<AndroidJavaObject>("getApplicationContext");
-		AndroidJavaClass Toast = new AndroidJavaClass("android.widget.Toast");
-		AndroidJavaObject javaString = new AndroidJavaObject("java.lang.String", "No internet connection");
-		AndroidJavaObject toast = Toast.CallStatic<AndroidJavaObject>("makeText", context, javaString, Toast.GetStatic<int>("LENGTH_SHORT"));
-		toast.Call("show");
+			AndroidJavaObject context = jo.Call<AndroidJavaObject>("getApplicationContext");
+			AndroidJavaClass Toast = new AndroidJavaClass("android.widget.Toast");
+			AndroidJavaObject javaString = new AndroidJavaObject("java.lang.String", "No internet connection");
+			AndroidJavaObject toast = Toast.CallStatic<AndroidJavaObject>("makeText", context, javaString, Toast.GetStatic<int>("LENGTH_SHORT"));
+			toast.Call("show");
+		}
 		StartCoroutine(_splashClass.LoadARScene());
 	}
 
@@ -182,12 +185,14 @@ public class DownloadLanguageList : MonoBehaviour
 		{
 			// Any file that fails to load is skipped and the loop continues. Existing copies are
 			// overwritten.
-			WWW getlistlangdata = new WWW(_getdefaultdata + _textdefault[i] + ".txt");
-			yield return getlistlangdata;
-
-			if (getlistlangdata.error == null)
+			using (WWW getlistlangdata = new WWW(_getdefaultdata + _textdefault[i] + ".txt"))
 			{
-				File.WriteAllText(_offlinethumbTexPath + _textdefault[i] + ".txt", getlistlangdata.text);
+				yield return getlistlangdata;
+
+				if (getlistlangdata.error == null)
+				{
+					File.WriteAllText(_offlinethumbTexPath + _textdefault[i] + ".txt", getlistlangdata.text);
+				}
 			}
 		}
 	}

@@ -50,14 +50,15 @@ public class DownloadManager : MonoBehaviour {
 	/// <param name="aCallback"></param>
 	/// <returns></returns>
 	static IEnumerator _GetResult (string aURL, Action<bool, string> aCallback) {
-		UnityWebRequest www = new UnityWebRequest (aURL);
-		www.downloadHandler = new DownloadHandlerBuffer ();
-		yield return www.SendWebRequest ();
-		if (www.isNetworkError || www.isHttpError) {
-            aCallback (false, www.error);
-		}
-		else {
-            aCallback (true, www.downloadHandler.text);
+		using (UnityWebRequest www = new UnityWebRequest (aURL)) {
+			www.downloadHandler = new DownloadHandlerBuffer ();
+			yield return www.SendWebRequest ();
+			if (www.isNetworkError || www.isHttpError) {
+	            aCallback (false, www.error);
+			}
+			else {
+	            aCallback (true, www.downloadHandler.text);
+			}
 		}
 	}
 
@@ -80,15 +81,17 @@ public class DownloadManager : MonoBehaviour {
 	/// <returns></returns>
 	static IEnumerator _OnlySave(string aURL, string pathStorage)
 	{
-		UnityWebRequest uwr = new UnityWebRequest(aURL, UnityWebRequest.kHttpVerbGET);
-		// DownloadHandlerFile streams the body straight to pathStorage. A failure is only logged,
-		// and the caller is never told.
-		uwr.downloadHandler = new DownloadHandlerFile(pathStorage);
-		yield return uwr.SendWebRequest();
-
-		if (uwr.isNetworkError || uwr.isHttpError)
+		using (UnityWebRequest uwr = new UnityWebRequest(aURL, UnityWebRequest.kHttpVerbGET))
 		{
-			Debug.Log(uwr.error);
+			// DownloadHandlerFile streams the body straight to pathStorage. A failure is only logged,
+			// and the caller is never told.
+			uwr.downloadHandler = new DownloadHandlerFile(pathStorage);
+			yield return uwr.SendWebRequest();
+
+			if (uwr.isNetworkError || uwr.isHttpError)
+			{
+				Debug.Log(uwr.error);
+			}
 		}
 	}
 
@@ -111,15 +114,17 @@ public class DownloadManager : MonoBehaviour {
 	/// <returns></returns>
 	public static IEnumerator _OnlyResult(string aURL, Action<string> aCallback)
 	{
-		UnityWebRequest uwr = new UnityWebRequest(aURL, UnityWebRequest.kHttpVerbGET);
-		uwr.downloadHandler = new DownloadHandlerBuffer();
-		yield return uwr.SendWebRequest();
-
-		// On a network or HTTP error the callback is never invoked, so a caller waiting for it
-		// gets nothing.
-		if (!uwr.isNetworkError && !uwr.isHttpError)
+		using (UnityWebRequest uwr = new UnityWebRequest(aURL, UnityWebRequest.kHttpVerbGET))
 		{
-			aCallback(uwr.downloadHandler.text);
+			uwr.downloadHandler = new DownloadHandlerBuffer();
+			yield return uwr.SendWebRequest();
+
+			// On a network or HTTP error the callback is never invoked, so a caller waiting for it
+			// gets nothing.
+			if (!uwr.isNetworkError && !uwr.isHttpError)
+			{
+				aCallback(uwr.downloadHandler.text);
+			}
 		}
 	}
 

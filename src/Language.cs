@@ -563,7 +563,7 @@ public class Language : MonoBehaviour
         string result = string.Empty;
         yield return DownloadManager.GetResult(url, (success, t) => { result = success ? t : string.Empty; });
 
-        if (result != null)
+        if (!string.IsNullOrEmpty(result))
         {
             jsonUI = JsonUtility.FromJson<NodeJSONUI>(result);
             if (jsonUI.ui != null)

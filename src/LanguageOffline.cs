@@ -95,8 +95,8 @@ public class LanguageOffline : MonoBehaviour
         }
         else if (Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            defaultpathdata = Application.dataPath + "/Data/StreamingAssets" + AppFileName.FileResource;
-            offlinethumbTexPath = Application.dataPath + "/Data/StreamingAssets" + AppFileName.FileResource;
+            defaultpathdata = Application.dataPath + "/StreamingAssets" + AppFileName.FileResource;
+            offlinethumbTexPath = Application.dataPath + "/StreamingAssets" + AppFileName.FileResource;
             offlinePath = "file:" + offlinethumbTexPath;
             getdefaultdata = "file:" + defaultpathdata;
         }
@@ -124,13 +124,15 @@ public class LanguageOffline : MonoBehaviour
 
         for (int i = 0; i < languageSave.Length; i++)
         {
-            WWW getlistlangdata = new WWW(getdefaultdata + languageSave[i] + AppFileName.TxtExtension);
-            yield return getlistlangdata;
-            string _pathSave = offlinethumbTexPath + languageSave[i] + AppFileName.TxtExtension;
-            // Copies only missing files and only on a clean fetch, so cached updates are kept.
-            if (!File.Exists(_pathSave) && getlistlangdata.error == null)
+            using (WWW getlistlangdata = new WWW(getdefaultdata + languageSave[i] + AppFileName.TxtExtension))
             {
-                File.WriteAllText(_pathSave, getlistlangdata.text);             
+                yield return getlistlangdata;
+                string _pathSave = offlinethumbTexPath + languageSave[i] + AppFileName.TxtExtension;
+                // Copies only missing files and only on a clean fetch, so cached updates are kept.
+                if (!File.Exists(_pathSave) && getlistlangdata.error == null)
+                {
+                    File.WriteAllText(_pathSave, getlistlangdata.text);             
+                }
             }
         }
 

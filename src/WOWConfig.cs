@@ -187,7 +187,7 @@ public static class WOWConfig {
 		    path = Application.dataPath + "/Data/StreamingAssets/Resources/";
             break;
         default:
-		    path = Application.dataPath + "/Data/StreamingAssets/Resources/";
+		    path = Application.dataPath + "/StreamingAssets/Resources/";
             break;
         }
         return path;

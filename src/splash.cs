@@ -130,10 +130,10 @@ public class splash : MonoBehaviour
 			{
 				Firebase.RemoteConfig.FirebaseRemoteConfig.FetchAsync().ContinueWith(delegate(System.Threading.Tasks.Task taskRemoteConfig)
 				{
-					this.isVersionCheckingFinished = true;
 					if (!taskRemoteConfig.IsCompleted || taskRemoteConfig.IsFaulted)
 					{
 						this.isVersionCheckingSucceed = false;
+						this.isVersionCheckingFinished = true;
 						return;
 					}
 					bool booleanValue = false;
@@ -159,6 +159,8 @@ public class splash : MonoBehaviour
 						this.isVersionCheckingSucceed = true;
 						NotificationPanelController.Instance.ShowNotification(WOWEnums.NotificationType.UPDATE, new NotificationPanelController.Callback(this.GoToStore), new NotificationPanelController.Callback(this.NextStep), !booleanValue);
 					}
+					// Set last, once the succeed flag is final, so Update never reads a stale one.
+					this.isVersionCheckingFinished = true;
 				});
 			}
 			else

@@ -89,15 +89,16 @@ public class StartupTests
     }
 
     [Fact]
-    public void DecliningCrashReportsRemovesTheIpConsent()
+    public void DecliningCrashReportsAfterAnEarlierAcceptRemovesThatConsentAndKeepsTheIpOne()
     {
         using var host = new Host();
         PlayerPrefs.SetInt("isIPAllowed", 1);
+        PlayerPrefs.SetInt("isCrashlyticAllowed", 1);
         App.Wait(1.1f);
         App.Click("Canvas/LanguagePanel/OK");
         App.Wait(0.1f);
         App.Click("Canvas/CrashConsentPanel/Info/Decline");
-        Assert.False(PlayerPrefs.HasKey("isIPAllowed"));
+        Assert.Equal(1, PlayerPrefs.GetInt("isIPAllowed"));
         Assert.False(PlayerPrefs.HasKey("isCrashlyticAllowed"));
         Assert.False(Fabric.Runtime.Fabric.Initialized);
         Assert.True(Shown("Canvas/InstructionPanel"));

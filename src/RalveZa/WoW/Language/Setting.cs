@@ -83,6 +83,7 @@ namespace RalveZa.WoW.Language
                 {
                     failed();
                 }
+                www.Dispose();
             }
           
         /// <summary>
