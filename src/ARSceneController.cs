@@ -957,14 +957,14 @@ public class ARSceneController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// One frame is yielded after loading the device so the XR change applies before the viewer
-	/// mode is set.
+	/// The device loads at the start of the next frame, so XR is turned on or off one frame later,
+	/// before the viewer mode is set.
 	/// </summary>
 	IEnumerator SwitcherXRSettings(bool isEnabled, string deviceName){
 		ShowLoadingScreen (true, string.Empty);
 		XRSettings.LoadDeviceByName (deviceName);
-		XRSettings.enabled = isEnabled;
 		yield return null;
+		XRSettings.enabled = isEnabled;
 
 		if (isEnabled) {
 			SetARVRMode ();
@@ -1062,7 +1062,7 @@ public class ARSceneController : MonoBehaviour {
         {
             if (trackedObjects != null && trackedObjects.Count > 0)
             {
-                foreach (DefaultTrackableEventHandlerWear4D tracker in trackedObjects)
+                foreach (DefaultTrackableEventHandlerWear4D tracker in trackedObjects.ToArray())
                 {
                     if (!tracker.threeDObject.activeSelf)
                     {

@@ -335,12 +335,12 @@ public class CameraFeature : MonoBehaviour
             {
                 anims = objload.transform.GetChild(0).GetChild(0).GetComponent<Animator>();
             }
+            ResetModel();
             if (objload.name.Equals("BabyTyranno"))
             {
-                // Only takes effect until ResetModel below sets the root scale back to one.
+                // Set after ResetModel, which puts the root scale back to one.
                 objload.transform.localScale = new Vector3(8, 8, 8);
             }
-            ResetModel();
 
             // Passing false keeps the instantiated model's assets loaded while the bundle itself
             // is released.

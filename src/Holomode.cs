@@ -230,10 +230,10 @@ public class Holomode : MonoBehaviour {
         if (string.IsNullOrEmpty(loadAssetWWW.error))
         {
             bool isFirst = false;
+            var Adg = loadAssetWWW.assetBundle;
             // One copy of the model is placed under each child of VR's first child.
             for (int i = 0; i < VR.transform.GetChild(0).childCount; i++)
             {
-                var Adg = loadAssetWWW.assetBundle;
                 string AdgName = string.Empty;
                 foreach (var obj in Adg.GetAllAssetNames())
                 {
@@ -269,7 +269,7 @@ public class Holomode : MonoBehaviour {
                 objload.transform.GetChild(0).localScale = new Vector3(scaleHolo[pilihan], scaleHolo[pilihan], scaleHolo[pilihan]);
                 objload.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
                 objload.transform.GetChild(0).localEulerAngles = new Vector3(0f, 20f, 0f);
-                if (pilihan == 4 && pilihan == 19) {
+                if (pilihan == 4 || pilihan == 19) {
                     VR.transform.GetChild(0).GetChild(i).localScale = new Vector3(0.4f, 0.4f, 0.4f);
                 }
 
@@ -312,11 +312,12 @@ public class Holomode : MonoBehaviour {
                 {
                     Destroy(boxCol);
                 }
-
-                Adg.Unload(false);
             }
+            // Unloaded once every slot has its copy.
+            Adg.Unload(false);
             Resources.UnloadUnusedAssets();
         }
+        loadAssetWWW.Dispose();
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.XR;
 
@@ -7,14 +8,23 @@ public class VRButton : MonoBehaviour
     {
         // The category is read before XR is enabled and is then passed on to the VR scene.
         string productCategory = ARSceneController.Instance.GetSelectedTracker().Category;
-        XRSettings.LoadDeviceByName("Vuforia");
-        XRSettings.enabled = true;
+        StartCoroutine(LoadDevice("Vuforia"));
 
         // These values go into the singleton so they outlive the scene change.
         WOWAppData.Instance.markerName = ARSceneController.Instance.GetSelectedTracker().MarkerName;
         WOWAppData.Instance.productCategory = productCategory;
 
         ARSceneController.Instance.ChangeScene(WOWEnums.Scene.VR_MODE, productCategory);
+    }
+
+    /// <summary>
+    /// The device loads at the start of the next frame, so XR is turned on one frame later.
+    /// </summary>
+    IEnumerator LoadDevice(string deviceName)
+    {
+        XRSettings.LoadDeviceByName(deviceName);
+        yield return null;
+        XRSettings.enabled = true;
     }
 
     // Use this for initialization

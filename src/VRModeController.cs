@@ -269,7 +269,7 @@ public class VRModeController : MonoBehaviour
         }
 
         // Cached files are named marker + "vr$" + generation, and "*" matches any generation.
-        string searchFileName = markerName + "vr*.wow4d";
+        string searchFileName = markerName + "vr$*.wow4d";
         string[] existingFiles = Directory.GetFiles(folderPath, searchFileName);
 
         bool isError = false;
@@ -390,7 +390,7 @@ public class VRModeController : MonoBehaviour
         string prefabFileName = GetAssetPath() + fileName + ".wow4d";
 
         // Responses under 10 bytes are treated as failures, and in that case nothing is saved and
-        // nothing is shown.
+        // the failure notice is shown.
         if (string.IsNullOrEmpty(loadAssetWWW.error) && loadAssetWWW.isDone && loadAssetWWW.bytesDownloaded >= 10)
         {
             // Saved under the name that includes the generation, so the next check finds it as up
@@ -399,6 +399,10 @@ public class VRModeController : MonoBehaviour
             Resources.UnloadUnusedAssets();
 
             StartCoroutine(ShowVRAsset(markerName, prefabFileName));
+        }
+        else
+        {
+            NotificationPanelController.Instance.ShowNotification(WOWEnums.NotificationType.FAILED, NotificationPanelController.Instance.HideNotification);
         }
     }
 

@@ -431,7 +431,8 @@ public class download_asset : MonoBehaviour
 		}
 		else
 		{
-			timeCount += Time.deltaTime;
+			// Before the asset shows the counter stays at zero, so the wait at 100 is a full second.
+			timeCount = isShowAsset ? timeCount + Time.deltaTime : 0f;
 			// After the asset starts showing, animated dots replace the percentage.
 			textt.text = totalPercentage >= 100f && isShowAsset && timeCount >= 1f ? ShowLoadingDots() : totalPercentage.ToString("N0") + "%";
 		}

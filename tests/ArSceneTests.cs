@@ -8,7 +8,7 @@ public class ArSceneTests
 {
     const string Dino = "Pachycephalosaurus";
     const string Bundle = "https://storage.googleapis.com/wow4d-static/wow4d_v3/AndroidAssets/pachycephalosaurus.wow4d";
-    static readonly string Cache = Application.dataPath + "/StreamingAssets/Resources/";
+    static string Cache => Application.dataPath + "/StreamingAssets/Resources/";
 
     static GameObject ModelOf(string marker) => Card(marker).threeDObject.transform.childCount > 0 ? Card(marker).threeDObject.transform.GetChild(0).gameObject : null;
     static int BundleRequests() => WebRoot.Requests.Count(r => r == Bundle);
@@ -49,7 +49,7 @@ public class ArSceneTests
         PlayerPrefs.SetInt("downloadPermission", 1);
         App.Marker(Dino, true);
         var shown = new System.Collections.Generic.List<int>();
-        for (int i = 0; i < 150; i++)
+        for (int i = 0; i < 200; i++)
         {
             App.Wait(0.02f);
             var percentage = Ui.Find("ARImageTrackers/ImageTarget_" + Dino + "/3d_" + Dino + "$1765000000000000/Percentage");

@@ -237,7 +237,7 @@ public class ModelUseTests
         var rabbit = Card("Rabbit").threeDObject.transform.GetChild(0);
         var anim = Character("Rabbit").GetComponent<Animator>();
         var home = rabbit.position;
-        ShowCard("Carrot");
+        ShowCard("Carrot", 6f);
         Assert.True(Card("Rabbit").isFoodReady);
         var food = Card("Carrot").GetModelController().foodTarget.transform.position;
         Assert.True(Vector3.Distance(rabbit.position, food) < 0.5f);

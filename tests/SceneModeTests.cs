@@ -8,7 +8,7 @@ using static Host;
 public class SceneModeTests
 {
     const string Dino = "Pachycephalosaurus";
-    static readonly string Cache = Application.dataPath + "/StreamingAssets/Resources/";
+    static string Cache => Application.dataPath + "/StreamingAssets/Resources/";
 
     static void Open(string button, string menu = "Menu")
     {
@@ -24,6 +24,7 @@ public class SceneModeTests
         Open("VRMode");
         Loaded();
         Assert.Equal("VRModeScn", EngineHost.ActiveScene);
+        Assert.True(UnityEngine.XR.XRSettings.enabled);
         Assert.True(Shown("Canvas/DownloadScreen"));
         Assert.Equal("0%", TextOf("Canvas/DownloadScreen/Progress"));
         App.Wait(0.8f);
@@ -84,6 +85,16 @@ public class SceneModeTests
         App.Wait(1f);
         Assert.True(Shown("NotificationCanvas/Panel/Generic/ImageFailed"));
         Assert.Null(Ui.Find("MarsVR(Clone)"));
+
+        App.Click("Canvas/BackAR");
+        Loaded();
+        host.Serve("www.googleapis.com/storage/v1/b/wow4d/o/wow4d_v3/AndroidAssets/marsvr.wow4d", "{\"generation\": \"2\"}");
+        File.Delete(Path.Combine(host.Settings.WebRoot, "storage.googleapis.com/wow4d-static/wow4d_v3/AndroidAssets/marsvr.wow4d"));
+        ShowCard("Mars");
+        Open("VRMode");
+        Loaded();
+        App.Wait(3f);
+        Assert.True(Shown("NotificationCanvas/Panel/Generic/ImageFailed"));
     }
 
     [Fact]
@@ -118,11 +129,13 @@ public class SceneModeTests
     public void HoloAndLockModeTakeTheArModelAfterVrModeCachedTheVrOne()
     {
         using var host = Ready(Dino);
+        host.Serve("www.googleapis.com/storage/v1/b/wow4d/o/wow4d_v3/AndroidAssets/pachycephalosaurusvr.wow4d", "{\"generation\": \"2\"}");
         Open("VRMode");
         Loaded(); App.Wait(3f);
         App.Key(KeyCode.Escape);
         Loaded();
         ShowCard(Dino);
+        Assert.True(File.Exists(Cache + Dino + "vr$2.wow4d"), string.Join(",", Directory.GetFiles(Cache, "*.wow4d")));
         Open("Holo");
         Loaded(); App.Wait(0.5f);
         Assert.Equal(Dino, At("VR/Pyramid/Slot1").transform.GetChild(0).name);
@@ -145,9 +158,10 @@ public class SceneModeTests
         Assert.True(At("SoundManager").GetComponent<AudioSource>().isPlaying);
         host.Relaunch();
         Loaded();
-        ShowCard("Velociraptor");
+        ShowCard("Special_jw_Mosasaurus");
         Open("Holo", "MenuJW");
         Loaded(); App.Wait(0.5f);
+        Assert.Equal(0.4f, At("VR/Pyramid/Slot1").transform.localScale.x);
         Assert.False(Shown("Canvas/Back"));
         App.Click("Canvas/BackJW");
         Assert.True(Shown("Canvas/LoadingScreenJW"));

@@ -624,7 +624,7 @@ namespace Vuforia
                             maindata.current.logo_reseller_PR.SetActive(false);
                             maindata.current.legallogo_jw.SetActive(false);
                         }
-                        else if (nama_reseller.Equals("NL") && PlayerPrefs.GetString("location").Equals("netherlands"))
+                        else if (nama_reseller.Equals("NL"))
                         {
                             maindata.current.basiclogo_jw.SetActive(false);
                             maindata.current.legallogo_jw.SetActive(false);
@@ -801,7 +801,7 @@ namespace Vuforia
             {
                 PlayerPrefs.SetInt("downloadPermission", 1);
             }
-            if (!maindata.curMode.Equals("CameraFeature")  || !maindata.curMode.Equals("HoloMode"))
+            if (!maindata.curMode.Equals("CameraFeature")  && !maindata.curMode.Equals("HoloMode"))
             {
                 if (maindata.current != null)
                 {
@@ -962,7 +962,7 @@ namespace Vuforia
 
             if (PlayerPrefs.GetString("benua").Equals("asia"))//asia
             {
-                path = "https://www.googleapis.com/storage/v1/b/wow4d-asia/wow4d_v3"; // set base url
+                path = "https://www.googleapis.com/storage/v1/b/wow4d-asia/o/wow4d_v3"; // set base url
             }
 
             if (PlayerPrefs.GetString("benua").Equals("usa"))//states
@@ -1020,7 +1020,8 @@ namespace Vuforia
                 yield return WWWTmpath;
             }
 
-            string match = MarkerName + "*.wow4d";
+            // The '$' keeps other markers that start with this name, and this marker's VR bundle, out.
+            string match = MarkerName + "$*.wow4d";
 
             //GET all local file names
             string[] dirs = Directory.GetFiles(AssethPath, match);

@@ -68,7 +68,12 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync(string name, Type type) =>
             new AssetBundleRequest { asset = LoadAsset(name, type), isDone = true, progress = 1f };
         public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
-        public void Unload(bool unloadAllLoadedObjects) => loaded.Remove(this);
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            loaded.Remove(this);
+            assets.Clear();
+            destroyed = true;
+        }
 
         static Vector3 Vec(JToken t, Vector3 fallback) => t is JArray a ? new Vector3((float)a[0], (float)a[1], (float)a[2]) : fallback;
 

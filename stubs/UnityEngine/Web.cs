@@ -89,7 +89,9 @@ namespace UnityEngine
         public byte[] bytes => transfer.data ?? new byte[0];
         public string text => Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
         public int bytesDownloaded => (int)transfer.bytesDownloaded;
-        public AssetBundle assetBundle => transfer.data == null ? null : AssetBundle.LoadFromMemory(transfer.data);
+        AssetBundle bundle;
+        /// <summary>Loaded once per download, as the engine keeps it: after Unload this stays the unloaded bundle.</summary>
+        public AssetBundle assetBundle => bundle ??= transfer.data == null ? null : AssetBundle.LoadFromMemory(transfer.data);
         public static string EscapeURL(string s) => HttpUtility.UrlEncode(s);
         public void Dispose() { }
     }
