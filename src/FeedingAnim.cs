@@ -99,8 +99,9 @@ public class FeedingAnim : MonoBehaviour {
         // with tracker rotation off. After that, AnimalEat takes over.
         if (!detected) {
             tracker.EnableRotation(false);
-            LookAndTranslate(ARSceneController.Instance.GetFood().targetFoodModel.transform);
-        } else if (detected) {
+            // A missing food is passed on as null; LookAndTranslate then sends the animal home.
+            LookAndTranslate(ARSceneController.Instance.GetFood() != null ? ARSceneController.Instance.GetFood().targetFoodModel.transform : null);
+        } else if (detected && ARSceneController.Instance.GetFood() != null) {
             AnimalEat(ARSceneController.Instance.GetFood().targetFoodModel.transform);
         }
     }
@@ -151,7 +152,7 @@ public class FeedingAnim : MonoBehaviour {
     {     
         ARSceneController.Instance.SearchFoodTracker(foodName);
 
-        if (ARSceneController.Instance.GetFood() == null)
+        if (ARSceneController.Instance.GetFood() == null || foodItem == null)
         {
             tracker.isFoodReady = false;
             backtoPosition();

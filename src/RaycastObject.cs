@@ -43,9 +43,9 @@ public class RaycastObject : MonoBehaviour {
                 if (hit.collider.tag == "animal") {
                     frontEnemy = true;
                 }
+                differenceAngle = Vector3.Angle(hit.normal, transform.up);
             } else {
                 frontEnemy = false;
-                differenceAngle = Vector3.Angle(hit.normal, transform.up);
             }
            
         }

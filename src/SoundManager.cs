@@ -14,6 +14,7 @@ public class SoundManager : MonoBehaviour {
     private string lastCategory;
     private bool isMute;
     private float categorySpaceAudioTime;
+    private Tween fadeOutTween;
 
     #region INSTANCE
     /// <summary>
@@ -91,7 +92,9 @@ public class SoundManager : MonoBehaviour {
         {
             case "space":
                 // Already playing means no restart and no seek, so reset is ignored in that case.
-                if (audioSource.isPlaying) { return; }
+                // A fade-out still running is cut short instead, so the music starts again.
+                if (fadeOutTween != null) { fadeOutTween.Kill(); fadeOutTween = null; }
+                else if (audioSource.isPlaying) { return; }
                 if (reset) { categorySpaceAudioTime = 0f; }
                 audioSource.clip = audioClips[SPACE_SOUND_CLIP];
                 // Resumes from where StopBGM last left off, starting silent and fading to full
@@ -135,12 +138,13 @@ public class SoundManager : MonoBehaviour {
     private void FadeOutBGM()
     {
         if (audioSource == null) { return; }
-        DOTween.To(() => audioSource.volume, x => audioSource.volume = x, 0, 1f)
+        fadeOutTween = DOTween.To(() => audioSource.volume, x => audioSource.volume = x, 0, 1f)
             .OnComplete(FadeOutBGMFinished);
     }
 
     private void FadeOutBGMFinished()
     {
+        fadeOutTween = null;
         if (audioSource == null) { return; }
         audioSource.Stop();
     }

@@ -51,7 +51,7 @@ public class active_menu_fav : MonoBehaviour
             }
             else
             {
-                menufav.transform.GetChild(pilih).GetComponent<Image>().color = new Color32(77, 77, 77, 255);
+                menufav.transform.GetChild(i).GetComponent<Image>().color = new Color32(77, 77, 77, 255);
             }
 
             // Every child's Button is disabled, whatever pilih is.

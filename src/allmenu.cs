@@ -213,21 +213,20 @@ public class allmenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Does nothing while maindata.vrmodeStyle is null. The Vuforia XR device is loaded, and nameVR
-    /// and category are saved to PlayerPrefs before VRModeScn loads.
+    /// Does nothing while maindata.vrmodeStyle is null. nameVR and category are saved to
+    /// PlayerPrefs, and with a gyroscope the Vuforia XR device is loaded before VRModeScn loads.
     /// </summary>
     public void ClickMenuVRMode()
     {
         if (maindata.vrmodeStyle != null)
         {
-            UnityEngine.XR.XRSettings.LoadDeviceByName("Vuforia");
-            UnityEngine.XR.XRSettings.enabled = true;
-
             PlayerPrefs.SetString("nameVR", maindata.vrmodeStyle);
             PlayerPrefs.SetString("category", maindata.Category);
 
             if(SystemInfo.supportsGyroscope)
             {
+                UnityEngine.XR.XRSettings.LoadDeviceByName("Vuforia");
+                UnityEngine.XR.XRSettings.enabled = true;
                 SceneManager.LoadScene("VRModeScn");
             }
             else

@@ -46,10 +46,9 @@ public class pilihAnim : MonoBehaviour {
 
             if (currentState.IsName("idle")) {
                 ARSceneController.Instance.GetSelectedTracker().actionIndex++;
-                // Cycles actionIndex from 1 to parameterSize-1. With 4 action parameters that is
-                // 1, 2, 3, 1; the trigger at index parameterSize is never fired, and index 0 is
-                // skipped after wrapping.
-                if (ARSceneController.Instance.GetSelectedTracker().actionIndex >= parameterSize) {
+                // Cycles actionIndex from 1 to parameterSize. With 4 action parameters that is
+                // 1, 2, 3, 4, 1; index 0 is skipped after wrapping.
+                if (ARSceneController.Instance.GetSelectedTracker().actionIndex > parameterSize) {
                     ARSceneController.Instance.GetSelectedTracker().actionIndex = 1;
                 }
                 anims.SetTrigger("action" + ARSceneController.Instance.GetSelectedTracker().actionIndex);

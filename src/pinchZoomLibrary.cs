@@ -99,12 +99,12 @@ public class pinchZoomLibrary : MonoBehaviour {
                 }
 
                 // The position is clamped to the viewport so the object cannot be panned off
-                // screen. The local position is treated here as a world point.
-                Vector3 cameraPoint = Camera.main.WorldToViewportPoint(newVector);
+                // screen. The local position is turned into a world point for this and back.
+                Vector3 cameraPoint = Camera.main.WorldToViewportPoint(trans.parent.TransformPoint(newVector));
                 cameraPoint.x = Mathf.Clamp01(cameraPoint.x);
                 cameraPoint.y = Mathf.Clamp01(cameraPoint.y);
 
-                newVector = Camera.main.ViewportToWorldPoint(cameraPoint);
+                newVector = trans.parent.InverseTransformPoint(Camera.main.ViewportToWorldPoint(cameraPoint));
 
                 trans.localPosition = newVector;
 

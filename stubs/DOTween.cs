@@ -99,6 +99,11 @@ namespace DG.Tweening
         public static Sequence Sequence() => Add(new Sequence { playing = false });
     }
 
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween t) => DOTween.active.Remove(t);
+    }
+
     public static class TweenSettingsExtensions
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }

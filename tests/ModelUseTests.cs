@@ -79,7 +79,7 @@ public class ModelUseTests
         App.Click("Canvas/Menu/AR/Header/Action");
         var play = At(Actions + "Play").GetComponent<Toggle>();
         var fired = new System.Collections.Generic.List<string>();
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 5; i++)
         {
             App.Click(Actions + "Play");
             App.Wait(0.1f);
@@ -90,7 +90,7 @@ public class ModelUseTests
             App.Wait(2f);
             Assert.False(play.isOn);
         }
-        Assert.Equal(new[] { "action1", "action2", "action3", "action1" }, fired);
+        Assert.Equal(new[] { "action1", "action2", "action3", "action4", "action1" }, fired);
 
         App.Click(Actions + "Play");
         App.Wait(0.1f);
@@ -384,6 +384,13 @@ public class ModelUseTests
         EngineHost.Run(() => sound.PlayBGM("space"));
         Assert.True(stoppedAt > 1.9f);
         Assert.Equal(stoppedAt, music.time, 2);
+        App.Wait(1.1f);
+        EngineHost.Run(() => sound.StopBGM("space"));
+        App.Wait(0.3f);
+        EngineHost.Run(() => sound.PlayBGM("space"));
+        App.Wait(1.5f);
+        Assert.True(music.isPlaying);
+        Assert.Equal(1f, music.volume);
 
         var holder = new GameObject("Sources");
         var a = holder.AddComponent<AudioSource>();
