@@ -152,7 +152,7 @@ public class DownloadLanguageList : MonoBehaviour
 		{
 			case RuntimePlatform.Android:
 				_dafaultpathdata = Application.dataPath + "!/assets/Resources/";
-				_offlinethumbTexPath = System.Uri.EscapeUriString(Application.persistentDataPath + "/Resources/");
+				_offlinethumbTexPath = Application.persistentDataPath + "/Resources/";
 				_offlinePath = System.Uri.EscapeUriString("file://" + _offlinethumbTexPath);
 				_getdefaultdata = System.Uri.EscapeUriString("jar:file://" + _dafaultpathdata);
 				break;

@@ -554,7 +554,7 @@ public class Language : MonoBehaviour
                 jsonUI = JsonUtility.FromJson<NodeJSONUI>(textTemplate);
                 PlayerPrefs.SetString("lastUpdate", jsonUI.update);
             }
-            StartCoroutine(GetUIResult("https://developer.example/api/user_interface_test?app={0}&lang={1}&date={2}", pathName));
+            StartCoroutine(GetUIResult(string.Format("https://developer.example/api/user_interface_test?app={0}&lang={1}&date={2}", currentApp, PlayerPrefs.GetString("currentLanguage"), PlayerPrefs.GetString("lastUpdate")), pathName));
         }
     }
 

@@ -82,7 +82,7 @@ public class LanguageOffline : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
         {
             defaultpathdata = Application.dataPath + "!/assets" + AppFileName.FileResource;
-            offlinethumbTexPath = Uri.EscapeUriString(Application.persistentDataPath + AppFileName.FileResource);
+            offlinethumbTexPath = Application.persistentDataPath + AppFileName.FileResource;
             offlinePath = Uri.EscapeUriString("file://" + offlinethumbTexPath);
             getdefaultdata = Uri.EscapeUriString("jar:file://" + defaultpathdata);
         }
