@@ -120,7 +120,7 @@ public class ARSceneController : MonoBehaviour {
 	/// and Days truncates; 7 days 23 hours apart gives 7.
 	/// </summary>
 	public int CheckDate(DateTime lastDate, DateTime currentDate){
-		return (int)currentDate.Subtract(lastDate).Duration().Days;
+		return currentDate.Subtract(lastDate).Duration().Days;
 	}
 
 	//////////////// TRACKER HANDLER //////////////////

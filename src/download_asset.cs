@@ -518,7 +518,7 @@ public class download_asset : MonoBehaviour
 				// do not run Awake or OnEnable until setup ends with SetActive(true).
 				prefab.SetActive(false);
 
-				GameObject obj = (GameObject)Instantiate(prefab);
+				GameObject obj = Instantiate(prefab);
 
 				SoundManager.Instance.SearchSceneAudioSources(obj);
 

@@ -77,7 +77,7 @@ public class splash : MonoBehaviour
 		// Worked example: 1080x1920 px at 400 dpi gives 2.7 x 4.8 in, a diagonal of about 5.5 in,
 		// so this is not a tablet. A dpi of 0 makes the diagonal infinite, which counts as a
 		// tablet.
-		WOWAppData.Instance.isTablet = ((this.DeviceDiagonalInches() > 6.5f) ? true : false);
+		WOWAppData.Instance.isTablet = this.DeviceDiagonalInches() > 6.5f;
 		this.CheckPermissionOnAndroid();
 		Language.Instance.ChangeCategory("dino");
 		Language.Instance.LoadUIScript();
@@ -106,7 +106,7 @@ public class splash : MonoBehaviour
 	{
 		if (PlayerPrefs.GetInt("isFirstTime") == 1)
 		{
-			this.CrashlyticConsentPanel.Show(new CrashlyticConsentPanel.Callback(this.FinishCrashlyticPanel));
+			this.CrashlyticConsentPanel.Show(this.FinishCrashlyticPanel);
 		}
 		else
 		{
@@ -136,28 +136,22 @@ public class splash : MonoBehaviour
 						this.isVersionCheckingFinished = true;
 						return;
 					}
-					bool booleanValue = false;
-					float num = float.Parse(version, System.Globalization.CultureInfo.InvariantCulture);
-					float num2 = 0f;
-					string stringValue = string.Empty;
-					if (Firebase.RemoteConfig.FirebaseRemoteConfig.ActivateFetched())
-					{
-					}
-					booleanValue = Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("android_force_update_required", null).BooleanValue;
-					num2 = (float)Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("android_force_update_current_version", null).DoubleValue;
-					stringValue = Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("android_force_update_store_url", null).StringValue;
-					this.storeURL = stringValue;
+					float appVersion = float.Parse(version, System.Globalization.CultureInfo.InvariantCulture);
+					Firebase.RemoteConfig.FirebaseRemoteConfig.ActivateFetched();
+					bool isUpdateRequired = Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("android_force_update_required", null).BooleanValue;
+					float remoteVersion = (float)Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("android_force_update_current_version", null).DoubleValue;
+					this.storeURL = Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("android_force_update_store_url", null).StringValue;
 					// Worked example: the app at 1.4 with a remote 1.5 shows the update notice.
 					// NextStep is then left to that notice's callback, since a true "succeed" flag
 					// stops Update from calling it.
-					if (num >= num2)
+					if (appVersion >= remoteVersion)
 					{
 						this.isVersionCheckingSucceed = false;
 					}
 					else
 					{
 						this.isVersionCheckingSucceed = true;
-						NotificationPanelController.Instance.ShowNotification(WOWEnums.NotificationType.UPDATE, new NotificationPanelController.Callback(this.GoToStore), new NotificationPanelController.Callback(this.NextStep), !booleanValue);
+						NotificationPanelController.Instance.ShowNotification(WOWEnums.NotificationType.UPDATE, this.GoToStore, this.NextStep, !isUpdateRequired);
 					}
 					// Set last, once the succeed flag is final, so Update never reads a stale one.
 					this.isVersionCheckingFinished = true;
@@ -175,8 +169,7 @@ public class splash : MonoBehaviour
 	private IEnumerator SplashScreen()
 	{
 		yield return new WaitForSeconds(1f);
-		this.popUpLanguage.Show(new LanguagePanelController.Callback(this.FinishChooseLanguage), string.Empty, null);
-		yield break;
+		this.popUpLanguage.Show(this.FinishChooseLanguage, string.Empty, null);
 	}
 	public IEnumerator LoadARScene()
 	{
@@ -187,16 +180,14 @@ public class splash : MonoBehaviour
 		this._loaderBar.gameObject.SetActive(true);
 		this._async = SceneManager.LoadSceneAsync("Wow4DPlus");
 		yield return this._async;
-		yield break;
 	}
 	private void CheckPermission()
 	{
-		bool flag = false;
 		// Any one missing permission offers only the choice to quit the app.
-		flag = (flag || (!WOWAppData.Instance.isWriteStoragePermitted || !WOWAppData.Instance.isTakePicturePermitted || !WOWAppData.Instance.isRecordAudioPermitted));
-		if (flag)
+		bool isPermissionMissing = !WOWAppData.Instance.isWriteStoragePermitted || !WOWAppData.Instance.isTakePicturePermitted || !WOWAppData.Instance.isRecordAudioPermitted;
+		if (isPermissionMissing)
 		{
-			NotificationPanelController.Instance.ShowNotification(WOWEnums.NotificationType.PERMISSION_DENIED, new NotificationPanelController.Callback(this.CloseApp), null, false);
+			NotificationPanelController.Instance.ShowNotification(WOWEnums.NotificationType.PERMISSION_DENIED, this.CloseApp, null, false);
 		}
 		else
 		{
@@ -206,9 +197,8 @@ public class splash : MonoBehaviour
 	private void FinishChooseLanguage()
 	{
 		Language.Instance.SwitchLanguage();
-		bool flag = false;
-		flag = (flag || (!WOWAppData.Instance.isWriteStoragePermitted || !WOWAppData.Instance.isTakePicturePermitted || !WOWAppData.Instance.isRecordAudioPermitted));
-		if (!flag)
+		bool isPermissionMissing = !WOWAppData.Instance.isWriteStoragePermitted || !WOWAppData.Instance.isTakePicturePermitted || !WOWAppData.Instance.isRecordAudioPermitted;
+		if (!isPermissionMissing)
 		{
 			Language.Instance.LoadUIScript();
 			this.CheckVersion(Application.version);
@@ -216,7 +206,7 @@ public class splash : MonoBehaviour
 		else
 		{
 			Language.Instance.LoadUIScriptFromResource();
-			NotificationPanelController.Instance.ShowNotification(WOWEnums.NotificationType.PERMISSION_DENIED, new NotificationPanelController.Callback(this.CloseApp), null, false);
+			NotificationPanelController.Instance.ShowNotification(WOWEnums.NotificationType.PERMISSION_DENIED, this.CloseApp, null, false);
 		}
 	}
 	private void CloseApp()
@@ -225,11 +215,11 @@ public class splash : MonoBehaviour
 	}
 	private void FinishIPConsent()
 	{
-		this.instructionPanel.Show(new InstructionPanelController.Callback(this.FinishTutorial));
+		this.instructionPanel.Show(this.FinishTutorial);
 	}
 	private void FinishCrashlyticPanel()
 	{
-		this.instructionPanel.Show(new InstructionPanelController.Callback(this.FinishTutorial));
+		this.instructionPanel.Show(this.FinishTutorial);
 	}
 	private void FinishTutorial()
 	{
@@ -238,10 +228,9 @@ public class splash : MonoBehaviour
 	}
 	private float DeviceDiagonalInches()
 	{
-		float num = (float)Screen.width / Screen.dpi;
-		float num2 = (float)Screen.height / Screen.dpi;
-		float result = Mathf.Sqrt(Mathf.Pow(num, 2f) + Mathf.Pow(num2, 2f));
-		return result;
+		float widthInches = Screen.width / Screen.dpi;
+		float heightInches = Screen.height / Screen.dpi;
+		return Mathf.Sqrt(Mathf.Pow(widthInches, 2f) + Mathf.Pow(heightInches, 2f));
 	}
 	private void Update()
 	{

@@ -265,7 +265,7 @@ namespace Vuforia
 
         public bool IsTrackerStateFound()
         {
-            return threeDObject.tag.Equals("found") ? true : false;
+            return threeDObject.tag.Equals("found");
         }
 
         public void ShowPrefab()
